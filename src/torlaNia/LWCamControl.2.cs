@@ -1,0 +1,277 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Net;
+using System.Windows.Threading;
+using System.Windows.Shapes;
+using System.Windows.Ink;
+using System.ComponentModel;
+using Wpf_Ijl;
+using go1984Mobile;
+using System.IO;
+using Microsoft.Win32;
+using System.Windows.Input;
+using go1984Player;
+
+
+
+namespace torlaNia
+{
+	public partial class LWCamControl : UserControl, IDisposable, System.Windows.Markup.IComponentConnector
+	{			
+
+		//für scene-exporting
+		private void saveAVIToDisk()
+		{
+			SaveFileDialog sfd = new SaveFileDialog();
+			sfd.DefaultExt = ".avi";
+			sfd.Filter = "AVI-File (.avi)|*.avi";
+			if (scene == null)
+				sfd.FileName = System.IO.Path.GetFileNameWithoutExtension(Mjpeg.SceneFile);
+			else
+				sfd.FileName = System.IO.Path.GetFileNameWithoutExtension(scene.SceneFilename);
+
+			bool? result = sfd.ShowDialog();
+			if (result == true)
+			{
+				if (scene == null)
+				{
+					try
+					{
+						string SaveTo;
+
+						if (wc.isSSL)
+							SaveTo = "https://" + wc.Host + ":" + wc.Port + "/" + wc.Session;
+						else
+							SaveTo = "http://" + wc.Host + ":" + wc.Port + "/" + wc.Session;
+
+						SaveTo = SaveTo + "/" + Mjpeg.Camera.Name;
+						SaveTo = SaveTo + "/" + Mjpeg.SceneFile;
+
+						System.Uri SceneDesiredURL = new System.Uri(SaveTo);
+
+
+						System.Net.WebClient myWebClient = new System.Net.WebClient();
+						myWebClient.DownloadFileAsync(SceneDesiredURL, sfd.FileName);
+						myWebClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(myWebClient_DownloadFileCompleted);
+						
+						isExportingAVI = true;
+						RecordingControl.hj.IsEnabled = false;
+					}
+					catch (Exception e)
+					{
+						MessageBox.Show(e.Message, "Exporting ", MessageBoxButton.OK);
+					}
+				}
+				else
+				{
+					int StartOffsetForExport = Math.Min(10, scene.Count);
+					using (MemoryStream FirstStream = scene.GetJpg(0))
+					{
+						using (MemoryStream SecondStream = scene.GetJpg(StartOffsetForExport))
+						{
+							GoJpeg FirstJpeg = new GoJpeg();
+							FirstJpeg.LoadFromStream(FirstStream);
+							GoJpeg SecondJpeg = new GoJpeg();
+							SecondJpeg.LoadFromStream(SecondStream);
+
+
+							DateTime TimeFirst = FirstJpeg.TimeStamp;
+							DateTime TimeSecond = SecondJpeg.TimeStamp;
+
+                            double FPS = 1000 / ((TimeSecond - TimeFirst).ToMilliseconds() / StartOffsetForExport);
+
+							int width;
+							int height;
+							GetImageSize(FirstJpeg.JpegBytes, out width, out height);
+							scene.ExportToAvi(sfd.FileName, width, height, 10d);
+						}
+					}
+
+				}
+			}
+		}
+
+		 void myWebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+		{
+			isExportingAVI = false;
+            RecordingControl.hj.IsEnabled = true;
+		}
+
+
+
+
+
+		internal void StopPlayingLocalScene()
+		{
+			RecordingControl.IsPlaying = false;
+
+			if (null != NextJpegTimer)
+			{
+				NextJpegTimer.Stop();
+			}
+		}
+
+		internal void PlayLocalScene(int StartImage)
+		{
+			Window1.Mode = ApplicationMode.LocalRecording;
+
+			StopPlayingLocalScene();
+
+			scene = new Scene(SceneFile);
+
+			RecordingControl.ProgressMax = scene.Count - 1;
+
+			RecordingControl.ProgressValue = StartImage;
+			RecordingControl.IsPlaying = true;
+
+			NextJpegTimer = new DispatcherTimer();
+			NextJpegTimer.Interval = new TimeSpan(0, 0, 0, 0, (int)scene.ImageDirectory[0].Pause);
+			NextJpegTimer.Tick += new EventHandler(NextJpegTimer_Tick);
+
+			NextJpegTimer.IsEnabled = true;
+		}
+
+		void NextJpegTimer_Tick(object sender, EventArgs e)
+		{
+			int PlaySpeedMultiplicator = (RecordingControl.PlaySpeed / 100);
+			int CurrentSceneOffset = RecordingControl.ProgressValue + 1;
+			if (CurrentSceneOffset >= scene.Count)
+			{
+				NextJpegTimer.IsEnabled = false;
+				return;
+			}
+
+			DrawImageFromLocalScene(CurrentSceneOffset);
+
+			if (CurrentSceneOffset < scene.ImageDirectory.Count)
+			{
+				NextJpegTimer.Interval = new TimeSpan(0, 0, 0, 0, (int)(scene.ImageDirectory[CurrentSceneOffset].Pause * 24 * 60 * 60 * 1000 / PlaySpeedMultiplicator));
+			}
+
+		}
+
+		void DrawImageFromLocalScene(int NextImage)
+		{
+			using (MemoryStream ms = scene.GetJpg(NextImage))
+			{
+				GoJpeg jpeg = new GoJpeg();
+				jpeg.LoadFromStream(ms);
+
+				int width, height;
+				GetImageSize(jpeg.JpegBytes, out width, out height);
+				IJLDecompress(jpeg.JpegBytes);
+
+				MJpeg.NewImageEventArgs args = new MJpeg.NewImageEventArgs(null, jpeg, bitmapBytes, NextImage, scene.Count - 1, Properties.Resources.ResourceNames.SceneTimeStamp, Properties.Resources.ResourceNames.SystemTimeStamp, width, height);
+
+				DrawImage(args);
+			}
+		}
+
+		private string GetIjlErrorString(Wpf_Ijl.Weldavia.Ipp.ijl.IJLERR err)
+		{
+			string str = Properties.Resources.ResourceNames.HalfTextLocalized;
+			unsafe
+			{
+				byte* c = Wpf_Ijl.Weldavia.Ipp.ijl.ijlErrorStr(err);
+				while (true)
+				{
+					if (*c != '\0')
+						str += "" + (char)(*c);
+					else
+						break;
+					c++;
+				}
+			}
+			return str;
+		}
+
+
+		/// <summary>
+		/// InitializeComponent
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent() {
+			if (_contentLoaded) {
+				return;
+			}
+			_contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/GO1984Client;component/lwcamcontrol.xaml", System.UriKind.Relative);
+			
+			#line 1 "..\..\LWCamControl.xaml"
+			System.Windows.Application.LoadComponent(this, resourceLocater);
+			
+			#line default
+			#line hidden
+		}
+
+		[System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+		internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
+			return System.Delegate.CreateDelegate(delegateType, this, handler);
+		}
+
+		[System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+		[System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+			switch (connectionId)
+			{
+			case 1:
+			this.UserControl = ((torlaNia.LWCamControl)(target));
+			this.UserControl.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseLeftButtonDown);
+			this.UserControl.MouseMove += new System.Windows.Input.MouseEventHandler(this.UserControl_MouseMove);
+			this.UserControl.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseRightButtonDown);
+			this.UserControl.MouseWheel += new System.Windows.Input.MouseWheelEventHandler(this.UserControl_MouseWheel);
+			this.UserControl.MouseEnter += new System.Windows.Input.MouseEventHandler(this.UserControl_MouseEnter);
+			this.UserControl.MouseLeave += new System.Windows.Input.MouseEventHandler(this.UserControl_MouseLeave);
+			this.UserControl.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseLeftButtonUp);
+			return;
+			case 2:
+			this.Resizer = ((Kent.Boogaart.Windows.Controls.Resizer)(target));
+			return;
+			case 3:
+			this.LayoutRoot = ((System.Windows.Controls.Grid)(target));
+			return;
+			case 4:
+			this.RecLabel = ((System.Windows.Controls.Label)(target));
+			return;
+			case 5:
+			this.DummyForDesign = ((System.Windows.Controls.ListBox)(target));
+			return;
+			case 6:
+			this.Border = ((System.Windows.Controls.Border)(target));
+			return;
+			case 7:
+			this.Cam2DImage = ((System.Windows.Controls.Image)(target));
+			this.Cam2DImage.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.Cam2DImage_MouseLeftButtonDown);
+			this.Cam2DImage.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.Cam2DImage_MouseLeftButtonUp);
+			this.Cam2DImage.MouseWheel += new System.Windows.Input.MouseWheelEventHandler(this.Cam2DImage_MouseWheel);
+			this.Cam2DImage.MouseMove += new System.Windows.Input.MouseEventHandler(this.Cam2DImage_MouseMove);
+			return;
+			case 8:
+			this.NoViewViewBox = ((System.Windows.Controls.Viewbox)(target));
+			this.NoViewViewBox.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.Cam2DImage_MouseLeftButtonDown);
+			return;
+			case 9:
+			this.RecordingControl = ((torlaNia.lwRecordingControls)(target));
+			return;
+			case 10:
+			this.RedBorder = ((System.Windows.Controls.Border)(target));
+			return;
+			case 11:
+			this.CoordDockPanel = ((System.Windows.Controls.DockPanel)(target));
+			return;
+			case 12:
+			this.CoordLabel = ((System.Windows.Controls.Label)(target));
+			return;
+			case 13:
+			this.CamNameLabel = ((System.Windows.Controls.Label)(target));
+			return;
+			}
+			this._contentLoaded = true;
+		}
+	}
+}
