@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Media3D;
-using Wpf_Ijl.Weldavia.Ipp.ijl;
 using System.ComponentModel.Design;
 using System.Windows.Markup;
 

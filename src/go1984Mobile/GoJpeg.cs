@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
-using torlaNia.lwRecordingControls.RecordingControlEventArgs;
+using static torlaNia.lwRecordingControls.RecordingControlEventArgs;
 
 namespace go1984Mobile
 {

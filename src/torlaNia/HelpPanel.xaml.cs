@@ -4,12 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using LorsaLor;
-using go1984Mobile.Recording;
 using Wpf_Ijl;
 using CalDate = Microsoft.Samples.KMoore.WPFSamples.DateControls.CalendarDate;
-using Editing;
 using Kent.Boogaart.Windows.Controls;
-using go1984Player;
 using torlaNia.Properties;
 
 namespace torlaNia

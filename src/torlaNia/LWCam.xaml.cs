@@ -12,7 +12,6 @@ using System.Windows.Threading;
 
 using go1984Mobile;
 using torlaNia.Properties;
-using lw1984Utils;
 using Kent.Boogaart.Windows.Controls;
 using System.Windows.Controls.Primitives;
 

@@ -12,7 +12,6 @@ using go1984Mobile;
 using System.IO;
 using Microsoft.Win32;
 using System.Windows.Input;
-using go1984Player;
 
 
 

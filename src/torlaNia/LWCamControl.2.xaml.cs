@@ -9,7 +9,6 @@ using System.Net;
 using System.Windows.Controls.Primitives;
 using Kent.Boogaart.Windows.Controls;
 using System.Windows.Media.Animation;
-using go1984Mobile.Recording;
 using torlaNia.Properties;
 using System.Windows.Interop;
 using LorsaLor;

@@ -2,12 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using torlaNia.Properties;
-using go1984Schema;
 using System.Xml.Schema;
 using go1984Mobile;
-using go1984Mobile.Recording;
 using Microsoft.Win32;
-using go1984Mobile.DataLogging;
 using LorsaLor;
 
 namespace torlaNia

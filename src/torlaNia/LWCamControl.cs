@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using go1984Mobile;
 using Microsoft.Win32;
 using System.Xml.XPath;
-using go1984Mobile.Config;
 
 namespace torlaNia
 {

@@ -7,7 +7,6 @@ using go1984Mobile;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Windows.Interop;
-using go1984Player;
 using torlaNia.Properties;
 using Microsoft.Win32;
 using Microsoft.Samples.KMoore.WPFSamples.Zap;

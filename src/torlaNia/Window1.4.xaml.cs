@@ -9,18 +9,12 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Microsoft.Win32;
 using go1984Mobile;
-using go1984Player.Recording;
-using go1984WPF;
 using Wpf_Ijl;
-using Wpf_Ijl.Editing;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using w = System.Windows;
 using torlaNia.Properties;
-using go1984Mobile.Recording;
 using t = System.Threading.Thread;
-using Wpf_Ijl.RecordingControls;
-using lwRecordingControls;
 
 
 namespace torlaNia

@@ -1,5 +1,4 @@
 using go1984Mobile;
-using go1984Player;
 using torlaNia.Properties;
 using System;
 using System.Linq;
@@ -7,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Collections.Generic;
-using go1984Mobile.Recording;
 using System.Windows.Media.Animation;
 using Kent.Boogaart.Windows.Controls;
 using System.Windows.Shell;

@@ -10,10 +10,8 @@ using Microsoft.Samples.KMoore.WPFSamples.Zap;
 using Microsoft.Win32;
 using torlaNia.Properties;
 using go1984Mobile;
-using ImageTools;
 using System.Runtime.InteropServices;
 using LorsaLor;
-using go1984Mobile.HCP;
 
 #pragma warning disable 0168
 #pragma warning disable 1591

@@ -11,10 +11,8 @@ namespace torlaNia
   using System.Windows.Markup;
   using Kent.Boogaart.Windows.Controls;
   using torlaNia.Properties;
-  using go1984Player;
   using go1984Mobile;
-  using go1984Mobile.Recording;
-  using Microsoft.Samples.KMoore.WPFSamples.MiscUtilities;
+  using static go1984Mobile.Recording;
   using Microsoft.Samples.KMoore.WPFSamples.Zap;
   using System.Windows.Threading;
   using LorsaLor;

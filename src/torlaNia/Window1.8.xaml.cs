@@ -10,11 +10,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
 
-using WpfScreenHelper;
 using go1984Mobile;	//go1984
-using go1984Mobile.Config;
-using go1984Mobile.Recording;
-using go1984Mobile.Alerts;
+using static go1984Mobile.Recording;
 using Microsoft.Samples.KMoore.WPFSamples.DateControls;
 
 

@@ -13,8 +13,6 @@ using Microsoft.Win32;
 using System.Windows.Interop;
 using Kent.Boogaart.Windows.Controls;
 using System.Windows.Threading;
-using go1984Player;
-using go1984Mobile.Recording;
 using Microsoft.Samples.KMoore.WPFSamples.Zap;
 using Microsoft.Samples.KMoore.WPFSamples.DateControls;
 

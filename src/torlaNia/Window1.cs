@@ -15,9 +15,6 @@ using System.Windows.Media.Animation;
 using Kent.Boogaart.Windows.Controls;
 using go1984Mobile;
 using torlaNia.Properties;
-using go1984Mobile.Recording;
-using go1984Player;
-using LWCamControl;
 using System.Xaml;
 
 

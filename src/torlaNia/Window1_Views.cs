@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.IO;
 using go1984Mobile;
-using go1984Mobile.PTZ;
 using torlaNia.Properties;
 using System.Windows;
 using System.Windows.Controls;
