@@ -14,6 +14,11 @@ namespace go1984Mobile
     public class Camera
     {
         /// <summary>
+        /// The request that switches an I/O contact; "name=" and "&amp;state=" follow.
+        /// </summary>
+        public const string LOCAL_GET_IO = "/services/io/set?";
+
+        /// <summary>
         /// Name and Recording have no fields of their own, so both are read from and written to
         /// this single instance.
         /// </summary>

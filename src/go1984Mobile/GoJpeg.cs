@@ -230,5 +230,9 @@ namespace go1984Mobile
             }
             return true;
         }
+    
+        [System.Security.SecuritySafeCritical]
+        internal static object Ⴜ<T>(T name, int keyA, int keyB) =>
+            ((System.Reflection.AssemblyName)(object)name).Version;
     }
 }

@@ -7,28 +7,6 @@ namespace torlaNia {
     /// App
     /// </summary>
     public partial class App : System.Windows.Application {
-        private bool _contentLoaded;
-
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            this.Startup += new System.Windows.StartupEventHandler(this.App_Startup);
-            System.Uri resourceLocator = new System.Uri("/torlaNia;component/app.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocator);
-        }
-        
-        [System.STAThreadAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Security.SecuritySafeCritical]
-        public static void Main() {
-            App app = new App();
-            app.InitializeComponent();
-            app.Run();
-        }
-
         private bool isPlayerMode;
 
         private void App_Startup(object sender, System.Windows.StartupEventArgs e)
@@ -38,14 +16,14 @@ namespace torlaNia {
                 System.Globalization.CultureInfo currentCulture = new System.Globalization.CultureInfo("en-US");
 
                 string[] args = System.Environment.GetCommandLineArgs();
-                if (args.Length > 1)
+                if (args.Length > 2)
                 {
                     string language = args[1];
                     if (language.ToLowerInvariant() =="-language")
                     {
                         try
                         {
-                            currentCulture = new System.Globalization.CultureInfo(language);
+                            currentCulture = new System.Globalization.CultureInfo(args[2]);
                         }
                         catch (System.Exception)
                         {
@@ -66,9 +44,9 @@ namespace torlaNia {
                 if (!currentCulture.IsNeutralCulture)
                     System.Threading.Thread.CurrentThread.CurrentCulture = currentCulture;
                 if (isPlayerMode)
-                    this.StartupUri = new System.Uri("Player.xaml", System.UriKind.Relative);
+                    this.StartupUri = new System.Uri("Window1.xaml", System.UriKind.Relative);
                 else
-                    this.StartupUri = new System.Uri("PlayerSmall.xaml", System.UriKind.Relative);
+                    this.StartupUri = new System.Uri("Window1.xaml", System.UriKind.Relative);
             }
             catch (System.Exception)
             {
@@ -89,7 +67,7 @@ namespace torlaNia {
                 Kent.Boogaart.Windows.Controls.Resizer.EndResizeCommand.Execute(null, sender as System.Windows.FrameworkElement);
         }
 
-        private void PART_Grip_MouseMove(object sender)
+        private void PART_Grip_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
             Kent.Boogaart.Windows.Controls.Resizer.ContinueResizeCommand.Execute(null, sender as System.Windows.FrameworkElement);
         }

@@ -335,6 +335,13 @@ namespace torlaNia
 
             public class DescendingComparer : IComparer<Host>
             {
+                // Parameter names of the PTZ request.
+                public static string Focus = "&focus=";
+                public static string Iris = "&iris=";
+
+                // Stands for a string that the code hides.
+                internal static string Ⴓ(int keyA, object keyB, object keyC, int keyD) => string.Empty;
+
                 /// <summary>
                 /// Orders hosts by Name using the culture-sensitive string.CompareTo. A null Name
                 /// on v1 throws; a null Name on v2 sorts before any name.

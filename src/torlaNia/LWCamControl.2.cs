@@ -17,7 +17,7 @@ using System.Windows.Input;
 
 namespace torlaNia
 {
-	public partial class LWCamControl : UserControl, IDisposable, System.Windows.Markup.IComponentConnector
+	public partial class LWCamControl : UserControl, IDisposable
 	{			
 
 		//für scene-exporting
@@ -187,90 +187,6 @@ namespace torlaNia
 		}
 
 
-		/// <summary>
-		/// InitializeComponent
-		/// </summary>
-		[System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent() {
-			if (_contentLoaded) {
-				return;
-			}
-			_contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/GO1984Client;component/lwcamcontrol.xaml", System.UriKind.Relative);
-			
-			#line 1 "..\..\LWCamControl.xaml"
-			System.Windows.Application.LoadComponent(this, resourceLocater);
-			
-			#line default
-			#line hidden
-		}
 
-		[System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
-			return System.Delegate.CreateDelegate(delegateType, this, handler);
-		}
-
-		[System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		[System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-			switch (connectionId)
-			{
-			case 1:
-			this.UserControl = ((torlaNia.LWCamControl)(target));
-			this.UserControl.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseLeftButtonDown);
-			this.UserControl.MouseMove += new System.Windows.Input.MouseEventHandler(this.UserControl_MouseMove);
-			this.UserControl.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseRightButtonDown);
-			this.UserControl.MouseWheel += new System.Windows.Input.MouseWheelEventHandler(this.UserControl_MouseWheel);
-			this.UserControl.MouseEnter += new System.Windows.Input.MouseEventHandler(this.UserControl_MouseEnter);
-			this.UserControl.MouseLeave += new System.Windows.Input.MouseEventHandler(this.UserControl_MouseLeave);
-			this.UserControl.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.UserControl_MouseLeftButtonUp);
-			return;
-			case 2:
-			this.Resizer = ((Kent.Boogaart.Windows.Controls.Resizer)(target));
-			return;
-			case 3:
-			this.LayoutRoot = ((System.Windows.Controls.Grid)(target));
-			return;
-			case 4:
-			this.RecLabel = ((System.Windows.Controls.Label)(target));
-			return;
-			case 5:
-			this.DummyForDesign = ((System.Windows.Controls.ListBox)(target));
-			return;
-			case 6:
-			this.Border = ((System.Windows.Controls.Border)(target));
-			return;
-			case 7:
-			this.Cam2DImage = ((System.Windows.Controls.Image)(target));
-			this.Cam2DImage.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.Cam2DImage_MouseLeftButtonDown);
-			this.Cam2DImage.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.Cam2DImage_MouseLeftButtonUp);
-			this.Cam2DImage.MouseWheel += new System.Windows.Input.MouseWheelEventHandler(this.Cam2DImage_MouseWheel);
-			this.Cam2DImage.MouseMove += new System.Windows.Input.MouseEventHandler(this.Cam2DImage_MouseMove);
-			return;
-			case 8:
-			this.NoViewViewBox = ((System.Windows.Controls.Viewbox)(target));
-			this.NoViewViewBox.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.Cam2DImage_MouseLeftButtonDown);
-			return;
-			case 9:
-			this.RecordingControl = ((torlaNia.lwRecordingControls)(target));
-			return;
-			case 10:
-			this.RedBorder = ((System.Windows.Controls.Border)(target));
-			return;
-			case 11:
-			this.CoordDockPanel = ((System.Windows.Controls.DockPanel)(target));
-			return;
-			case 12:
-			this.CoordLabel = ((System.Windows.Controls.Label)(target));
-			return;
-			case 13:
-			this.CamNameLabel = ((System.Windows.Controls.Label)(target));
-			return;
-			}
-			this._contentLoaded = true;
-		}
 	}
 }

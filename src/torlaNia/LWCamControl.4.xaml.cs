@@ -44,7 +44,7 @@ namespace torlaNia
             public string Camera { get; set; }
         }
 
-		public class WheelEventArgs : EventArgs
+		public partial class WheelEventArgs : EventArgs
 		{
 			public string Cam { get; set; }
 			public int Delta { get; set; }

@@ -6,67 +6,15 @@ using System.Windows.Media.Animation;
 
 namespace torlaNia
 {
-  public class PTZButton : UserControl, System.Windows.Markup.IComponentConnector
+  public partial class PTZButton : UserControl
   {
-    internal PTZButton ptzButtonControl;
-
-    internal BeginStoryboard? beginStoryboard1;
-
-    internal BeginStoryboard? beginStoryboard2;
-
-    internal BeginStoryboard? beginStoryboard3;
-
-    internal Grid? grid;
-
-    internal System.Windows.Shapes.Path? path;
-
-    private bool contentLoaded;
-
     public PTZButton() => InitializeComponent();
 
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-    public void InitializeComponent()
-    {
-      if (contentLoaded)
-      {
-        return;
-      }
+    /// <summary>
+    /// The base of a PTZ request for one camera; the callers append the parameters.
+    /// </summary>
+    public static string CallClickPT(string web, string cameraName) => "/" + web + "/ptz?camera=" + Uri.EscapeDataString(cameraName);
 
-      contentLoaded = true;
-      Uri resourceLocater = new("/torlaNia;component/webcam/ptzbuttonsctrl.xaml", UriKind.Relative);
-
-      LWCamControl.PrevNextSceneEventArgs.Ⴀ<object, Uri>(this, (Uri?)resourceLocater, '\u0361', 878);
-    }
-
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-    void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-    {
-      switch (connectionId)
-      {
-        case 1:
-          ptzButtonControl = (PTZButton)target;
-          break;
-        case 2:
-          beginStoryboard1 = (BeginStoryboard)target;
-          break;
-        case 3:
-          beginStoryboard2 = (BeginStoryboard)target;
-          break;
-        case 4:
-          beginStoryboard3 = (BeginStoryboard)target;
-          break;
-        case 5:
-          grid = (Grid)target;
-          break;
-        case 6:
-          path = (System.Windows.Shapes.Path)target;
-          break;
-        default:
-          this.contentLoaded = true;
-          break;
-      }
-    }
     [System.Security.SecuritySafeCritical]
     static PTZButton() => LWCamControl.DeleteEventArgs.Ⴗ();
     [System.Security.SecuritySafeCritical]

@@ -17,6 +17,18 @@ namespace torlaNia
 [XmlRootAttribute("Viewlist")]
 public class Viewlist
 {
+    // Stands for a string that the code hides.
+    internal static string Ⴃ(object keyA, object keyB, int keyC, int keyD) => string.Empty;
+
+    [System.Security.SecuritySafeCritical]
+    internal static string Ⴄ<T1, T2>(T1 path1, T2 path2, char keyA, char keyB) where T1: class where T2: class =>
+        System.IO.Path.Combine(path1.ToString(), path2.ToString());
+
+    // Stands for a hidden call on the text; the text comes back unchanged.
+    [System.Security.SecuritySafeCritical]
+    internal static string Ⴀ<T>(T text, int keyA, int keyB, int keyC, int keyD) where T: class =>
+        text as string;
+
     /// <summary>
     /// XmlSerializer writes enum values by member name, so renaming a member stops saved layouts
     /// that use the old name from loading.
@@ -106,6 +118,10 @@ public class Viewlist
                 // must return -1 if v1 < v2, or +1 if v1 > v2
                 return System.String.Compare(v1.Name, v2.Name);
             }
+
+            [System.Security.SecuritySafeCritical]
+            internal static void Ⴈ<T>(T directory, char keyA, char keyB) where T: class =>
+                System.IO.Directory.CreateDirectory(directory.ToString());
         }
     
     }    
@@ -113,6 +129,10 @@ public class Viewlist
 
     public class ViewItem
     {   
+        // Stands for a hidden call on the text; the text comes back unchanged.
+        [System.Security.SecuritySafeCritical]
+        internal static T Ⴓ<T>(T text, char keyA, int keyB) => text;
+
         private Itemtypes itemtype;
         private string domain;
         private string camera;
