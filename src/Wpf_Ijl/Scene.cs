@@ -188,7 +188,7 @@ namespace Wpf_Ijl
                 // Example: a 40000-byte recording of 10 frames at 10 fps gives 4000 bytes per
                 // frame and frameTime 100000, so 1000000 * 4000 / 100000 = 40000 bytes per second.
                 // The division is integer division and truncates.
-                header.mainHeader.dwMaxBytesPerSec = 1000000u * ( deltaTime / nrFrames ) / frameTime;
+                header.mainHeader.dwMaxBytesPerSec = (uint)( 1000000ul * ( deltaTime / nrFrames ) / frameTime );
                 header.mainHeader.dwPaddingGranularity = 0;
                 header.mainHeader.dwFlags = 16;
                 header.mainHeader.dwTotalFrames = nrFrames;			// Total number of frames in the AVI
@@ -369,7 +369,7 @@ namespace Wpf_Ijl
                 // Update the RIFF size
                 aviStream.Seek( 4, SeekOrigin.Begin );
 
-                aviStream.Write( aviEndPtr );
+                aviStream.Write( aviEndPtr - 8 );
 
                 aviStream.Seek( 0, SeekOrigin.End );
 
