@@ -1,6 +1,7 @@
-// PLACEHOLDER (skeleton): replaced by the recording-control issue.
 using System;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace torlaNia
 {
@@ -16,12 +17,93 @@ namespace torlaNia
 
         public event RecordingControlEventHandler RecordingControlEvent;
 
-        public bool IsPlaying { get; set; }
-        public int ProgressMax { get; set; }
-        public int ProgressValue { get; set; }
-        public int PlaySpeed { get; set; }
-        internal lwButton gw = new lwButton();
-        internal Button hj = new Button();
+        private int progressValue;
+        private int progressMax;
+        private bool isPlaying;
+
+        public lwRecordingControls()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Shows Pause while playing and Play otherwise.
+        /// </summary>
+        public bool IsPlaying
+        {
+            get { return isPlaying; }
+            set
+            {
+                isPlaying = value;
+                PlayButton.Visibility = value ? Visibility.Collapsed : Visibility.Visible;
+                PauseButton.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+
+        public int ProgressMax
+        {
+            get { return progressMax; }
+            set
+            {
+                progressMax = value;
+                Progress.Maximum = value;
+            }
+        }
+
+        /// <summary>
+        /// Reaching ProgressMax while playing stops and raises EndOfScene once.
+        /// </summary>
+        public int ProgressValue
+        {
+            get { return progressValue; }
+            set
+            {
+                progressValue = value;
+                Progress.Value = value;
+                if (IsPlaying && ProgressMax > 0 && value >= ProgressMax)
+                {
+                    IsPlaying = false;
+                    OnRecordingControlEvent(Event.EndOfScene);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Playing speed in percent, 100 plays at normal speed.
+        /// </summary>
+        public int PlaySpeed
+        {
+            get { return (int)SpeedSlider.Value; }
+        }
+
+        private void OnRecordingControlEvent(Event ev)
+        {
+            if (RecordingControlEvent != null)
+                RecordingControlEvent(this, new RecordingControlEventArgs { Event = ev, SelectedImage = ProgressValue, PlayFactor = PlaySpeed });
+        }
+
+        // Each button names its event in its Tag.
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender == gw)
+                gw.IsOn = !gw.IsOn;
+            OnRecordingControlEvent((Event)Enum.Parse(typeof(Event), (string)((FrameworkElement)sender).Tag));
+        }
+
+        // The frame under the pointer, in proportion to the bar's width.
+        private void Progress_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (Progress.ActualWidth <= 0 || RecordingControlEvent == null)
+                return;
+            int frame = (int)Math.Round(e.GetPosition(Progress).X / Progress.ActualWidth * ProgressMax);
+            RecordingControlEvent(this, new RecordingControlEventArgs { Event = Event.ProgressBar, SelectedImage = frame, PlayFactor = PlaySpeed });
+        }
+
+        // Also raised while InitializeComponent sets the range, before anyone listens.
+        private void SpeedSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            OnRecordingControlEvent(Event.PlayFactor);
+        }
 
         public class RecordingControlEventArgs : EventArgs
         {
