@@ -70,16 +70,16 @@ namespace torlaNia
 					{
 						using (MemoryStream SecondStream = scene.GetJpg(StartOffsetForExport))
 						{
-							GoJpeg FirstJpeg = new GoJpeg();
+							GoJpeg FirstJpeg = new GoJpeg(string.Empty);
 							FirstJpeg.LoadFromStream(FirstStream);
-							GoJpeg SecondJpeg = new GoJpeg();
+							GoJpeg SecondJpeg = new GoJpeg(string.Empty);
 							SecondJpeg.LoadFromStream(SecondStream);
 
 
 							DateTime TimeFirst = FirstJpeg.TimeStamp;
 							DateTime TimeSecond = SecondJpeg.TimeStamp;
 
-                            double FPS = 1000 / ((TimeSecond - TimeFirst).ToMilliseconds() / StartOffsetForExport);
+                            double FPS = 1000 / ((TimeSecond - TimeFirst).TotalMilliseconds / StartOffsetForExport);
 
 							int width;
 							int height;
@@ -155,7 +155,7 @@ namespace torlaNia
 		{
 			using (MemoryStream ms = scene.GetJpg(NextImage))
 			{
-				GoJpeg jpeg = new GoJpeg();
+				GoJpeg jpeg = new GoJpeg(string.Empty);
 				jpeg.LoadFromStream(ms);
 
 				int width, height;

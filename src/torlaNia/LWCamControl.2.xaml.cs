@@ -138,16 +138,16 @@ namespace torlaNia
                         {
                          previousjpeg = 0;
                         }
-                    using (Stream jpegStream = scene.GetJpg(previousjpeg))
+                    using (MemoryStream jpegStream = scene.GetJpg(previousjpeg))
                     {
-                            GoJpeg jpeg = new GoJpeg(LoadOptions.DataFormat.Jpeg);
+                            GoJpeg jpeg = new GoJpeg(string.Empty);
                             jpeg.LoadFromStream(jpegStream);
+                            int width, height;
+                            GetImageSize(jpeg.JpegBytes, out width, out height);
                             // Fills bitmapBytes, which the next line hands to DrawImage, so it
                             // must run first.
                             IJLDecompress(jpeg.JpegBytes);
-                            // Double.Parse uses the current culture and throws if these info
-                            // values are not numbers.
-                            DrawImage(new MJpeg.NewImageEventArgs(null, jpeg, bitmapBytes, previousjpeg, scene.Count, Double.Parse(jpeg.Info[7].value), Double.Parse(jpeg.Info[10].value),640,480));
+                            DrawImage(new MJpeg.NewImageEventArgs(null, jpeg, bitmapBytes, previousjpeg, scene.Count, Properties.Resources.ResourceNames.SceneTimeStamp, Properties.Resources.ResourceNames.SystemTimeStamp, width, height));
                     }
                     }
                 break;
@@ -158,16 +158,17 @@ namespace torlaNia
                          int nextjpeg = RecordingControl.ProgressValue +1;
                     if(nextjpeg >= scene.Count )
                         {
-                         nextjpeg = scene.Count ;
+                         nextjpeg = scene.Count - 1;
                         }
-                    using (Stream jpegStream = scene.GetJpg(nextjpeg))
+                    using (MemoryStream jpegStream = scene.GetJpg(nextjpeg))
                     {
-                            GoJpeg jpeg = new GoJpeg(LoadOptions.DataFormat.Jpeg);
+                            GoJpeg jpeg = new GoJpeg(string.Empty);
                             jpeg.LoadFromStream(jpegStream);
+                            int width, height;
+                            GetImageSize(jpeg.JpegBytes, out width, out height);
                             IJLDecompress(jpeg.JpegBytes);
-                            // Same decode and draw as the previous-frame branch, with the same
-                            // parsing rules.
-                            DrawImage(new MJpeg.NewImageEventArgs(null, jpeg, bitmapBytes, nextjpeg, scene.Count, Double.Parse(jpeg.Info[7].value), Double.Parse(jpeg.Info[10].value),640,480));
+                            // Same decode and draw as the previous-frame branch.
+                            DrawImage(new MJpeg.NewImageEventArgs(null, jpeg, bitmapBytes, nextjpeg, scene.Count, Properties.Resources.ResourceNames.SceneTimeStamp, Properties.Resources.ResourceNames.SystemTimeStamp, width, height));
                     }
                     }
                 else

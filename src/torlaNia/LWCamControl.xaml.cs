@@ -43,7 +43,7 @@ namespace torlaNia
         private readonly Storyboard FadeOutStoryBoard;
         private readonly Storyboard DimmStoryboard;
 
-        private readonly Popup CamPopup;
+        private readonly Popup CamPopup = new Popup();
 
         private bool _animate;
 
