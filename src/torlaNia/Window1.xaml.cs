@@ -170,6 +170,7 @@ namespace torlaNia
 
 			// start logging behavior
 			log = new Log(1000);
+			log.NewEntry += log_NewEntry;
 
 			// create subdir in appdata folder if needed
 			if (!Directory.Exists(AppDataPath))

@@ -19,6 +19,21 @@ namespace torlaNia
 			}
 		}
 
+		/// <summary>
+		/// The caption, held as the button's content.
+		/// </summary>
+		public string Label
+		{
+			get
+			{
+				return Content as string;
+			}
+			set
+			{
+				Content = value;
+			}
+		}
+
 		static lwButton()
 		{
 			// An unset IsOn reads as false, so the getter's cast never meets null.

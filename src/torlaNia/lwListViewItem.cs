@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace torlaNia
 {
@@ -117,6 +118,31 @@ namespace torlaNia
 			// This sets a local value, which outranks style setters and triggers, so only code or
 			// bindings can change HasError afterwards.
 			HasError = false;
+		}
+
+		/// <summary>
+		/// Enter in a TextBox of the template ends the rename by moving focus to the item.
+		/// </summary>
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			if (e.Key == Key.Enter && e.OriginalSource is TextBox)
+				Focus();
+			base.OnKeyDown(e);
+		}
+
+		/// <summary>
+		/// Leaving a TextBox of the template with a changed name puts it in NewValue and raises
+		/// Rename; Content still holds the old name.
+		/// </summary>
+		protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
+		{
+			base.OnLostKeyboardFocus(e);
+			TextBox box = e.OriginalSource as TextBox;
+			if (box != null && box.Text != Content as string)
+			{
+				NewValue = box.Text;
+				RaiseEvent(new RoutedEventArgs(RenameEvent));
+			}
 		}
 
 		static lwListViewItem()

@@ -94,6 +94,18 @@ namespace torlaNia.Properties {
             }
         }
         
+        public static string Backgrounds {
+            get {
+                return ResourceManager.GetString(ResourceNames.Backgrounds, _resourceCulture);
+            }
+        }
+        
+        public static string big {
+            get {
+                return ResourceManager.GetString(ResourceNames.big, _resourceCulture);
+            }
+        }
+        
         public static string Camera {
             get {
                 return ResourceManager.GetString(ResourceNames.Camera, _resourceCulture);
@@ -115,6 +127,12 @@ namespace torlaNia.Properties {
         public static string Connect {
             get {
                 return ResourceManager.GetString(ResourceNames.Connect, _resourceCulture);
+            }
+        }
+        
+        public static string Connection {
+            get {
+                return ResourceManager.GetString(ResourceNames.Connection, _resourceCulture);
             }
         }
         
@@ -166,6 +184,12 @@ namespace torlaNia.Properties {
             }
         }
         
+        public static string ErrorStateEventError {
+            get {
+                return ResourceManager.GetString(ResourceNames.ErrorStateEventError, _resourceCulture);
+            }
+        }
+        
         public static string Exit {
             get {
                 return ResourceManager.GetString(ResourceNames.Exit, _resourceCulture);
@@ -175,6 +199,12 @@ namespace torlaNia.Properties {
         public static string FullscreenStartup {
             get {
                 return ResourceManager.GetString(ResourceNames.FullscreenStartup, _resourceCulture);
+            }
+        }
+        
+        public static string Height {
+            get {
+                return ResourceManager.GetString(ResourceNames.Height, _resourceCulture);
             }
         }
         
@@ -193,6 +223,12 @@ namespace torlaNia.Properties {
         public static string ImageReadError {
             get {
                 return ResourceManager.GetString(ResourceNames.ImageReadError, _resourceCulture);
+            }
+        }
+        
+        public static string Information {
+            get {
+                return ResourceManager.GetString(ResourceNames.Information, _resourceCulture);
             }
         }
         
@@ -265,6 +301,12 @@ namespace torlaNia.Properties {
         public static string Password {
             get {
                 return ResourceManager.GetString(ResourceNames.Password, _resourceCulture);
+            }
+        }
+        
+        public static string pictureString {
+            get {
+                return ResourceManager.GetString(ResourceNames.pictureString, _resourceCulture);
             }
         }
         
@@ -352,6 +394,12 @@ namespace torlaNia.Properties {
             }
         }
         
+        public static string small {
+            get {
+                return ResourceManager.GetString(ResourceNames.small, _resourceCulture);
+            }
+        }
+        
         public static string StayOnTop {
             get {
                 return ResourceManager.GetString(ResourceNames.StayOnTop, _resourceCulture);
@@ -361,6 +409,18 @@ namespace torlaNia.Properties {
         public static string ThumbQuality {
             get {
                 return ResourceManager.GetString(ResourceNames.ThumbQuality, _resourceCulture);
+            }
+        }
+        
+        public static string TransmitterCompatibleQuality {
+            get {
+                return ResourceManager.GetString(ResourceNames.TransmitterCompatibleQuality, _resourceCulture);
+            }
+        }
+        
+        public static string TransmitterPaused {
+            get {
+                return ResourceManager.GetString(ResourceNames.TransmitterPaused, _resourceCulture);
             }
         }
         
@@ -376,6 +436,12 @@ namespace torlaNia.Properties {
             }
         }
         
+        public static string ViewConfig {
+            get {
+                return ResourceManager.GetString(ResourceNames.ViewConfig, _resourceCulture);
+            }
+        }
+        
         public static string ViewReadError {
             get {
                 return ResourceManager.GetString(ResourceNames.ViewReadError, _resourceCulture);
@@ -388,9 +454,27 @@ namespace torlaNia.Properties {
             }
         }
         
+        public static string Width {
+            get {
+                return ResourceManager.GetString(ResourceNames.Width, _resourceCulture);
+            }
+        }
+        
         public static string WrongVersion {
             get {
                 return ResourceManager.GetString(ResourceNames.WrongVersion, _resourceCulture);
+            }
+        }
+        
+        public static string X {
+            get {
+                return ResourceManager.GetString(ResourceNames.X, _resourceCulture);
+            }
+        }
+        
+        public static string Y {
+            get {
+                return ResourceManager.GetString(ResourceNames.Y, _resourceCulture);
             }
         }
         
@@ -402,10 +486,13 @@ namespace torlaNia.Properties {
             public const string AddCamera = "AddCamera";
             public const string AlarmSound = "AlarmSound";
             public const string AutoSwitchViews = "AutoSwitchViews";
+            public const string Backgrounds = "Backgrounds";
+            public const string big = "big";
             public const string Camera = "Camera";
             public const string Cancel = "Cancel";
             public const string ClearBackgroundImage = "ClearBackgroundImage";
             public const string Connect = "Connect";
+            public const string Connection = "Connection";
             public const string ConnectOnStartup = "ConnectOnStartup";
             public const string Delete = "Delete";
             public const string DeleteHost = "DeleteHost";
@@ -414,11 +501,15 @@ namespace torlaNia.Properties {
             public const string DimmSpeed = "DimmSpeed";
             public const string DisableChanges = "DisableChanges";
             public const string Disconnect = "Disconnect";
+            public const string ErrorStateEventError = "ErrorStateEventError";
             public const string Exit = "Exit";
             public const string FullscreenStartup = "FullscreenStartup";
+            public const string HalfTextLocalized = "HalfTextLocalized";
+            public const string Height = "Height";
             public const string Host = "Host";
             public const string HostSaveError = "HostSaveError";
             public const string ImageReadError = "ImageReadError";
+            public const string Information = "Information";
             public const string LicenseTip = "LicenseTip";
             public const string LiveQuality = "LiveQuality";
             public const string Loading = "Loading";
@@ -431,6 +522,7 @@ namespace torlaNia.Properties {
             public const string noView1 = "noView1";
             public const string Options = "Options";
             public const string Password = "Password";
+            public const string pictureString = "pictureString";
             public const string PopUp = "PopUp";
             public const string PopUpTimeOut = "PopUpTimeOut";
             public const string Port = "Port";
@@ -442,16 +534,25 @@ namespace torlaNia.Properties {
             public const string Reload = "Reload";
             public const string Save = "Save";
             public const string SaveChanges = "SaveChanges";
+            public const string SceneTimeStamp = "SceneTimeStamp";
             public const string Server = "Server";
             public const string SetBackgroundImage = "SetBackgroundImage";
             public const string Settings = "Settings";
+            public const string small = "small";
             public const string StayOnTop = "StayOnTop";
+            public const string SystemTimeStamp = "SystemTimeStamp";
             public const string ThumbQuality = "ThumbQuality";
+            public const string TransmitterCompatibleQuality = "TransmitterCompatibleQuality";
+            public const string TransmitterPaused = "TransmitterPaused";
             public const string Username = "Username";
             public const string View = "View";
+            public const string ViewConfig = "ViewConfig";
             public const string ViewReadError = "ViewReadError";
             public const string ViewSaveError = "ViewSaveError";
+            public const string Width = "Width";
             public const string WrongVersion = "WrongVersion";
+            public const string X = "X";
+            public const string Y = "Y";
 
             public ResourceNames() {
             }
