@@ -32,7 +32,9 @@ namespace torlaNia {
         static splash() {
             LWCamControl.DeleteEventArgs.Ⴗ();
         }
+    }
         
+        // The state of a go1984Mobile.WebClient. It is not nested in splash, so it loads without WPF.
         [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto)]
         internal struct SessionState {
             
@@ -64,5 +66,4 @@ namespace torlaNia {
             
             internal bool IsStopping;
         }
-    }
 }
