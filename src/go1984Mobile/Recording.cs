@@ -97,8 +97,11 @@ namespace go1984Mobile {
                     using (HttpWebResponse response = this.WebClient.Get("/services/playback/recordinglist/" + CameraName)) {
                         if (response.StatusCode == HttpStatusCode.OK) {
                             using (Stream stream = response.GetResponseStream()) {
-                                stream.ReadTimeout = Config.Data.Timeout;
-                                stream.WriteTimeout = Config.Data.Timeout;
+                                // Response streams of .NET Core have no timeouts of their own.
+                                if (stream.CanTimeout) {
+                                    stream.ReadTimeout = Config.Data.Timeout;
+                                    stream.WriteTimeout = Config.Data.Timeout;
+                                }
                                 using (StreamReader reader = new StreamReader(stream)) {
                                     // The list is cleared and refilled under the lock, so
                                     // FindRecordDay waits instead of seeing a half-filled list.
@@ -209,8 +212,11 @@ namespace go1984Mobile {
                     using (HttpWebResponse response = this.WebClient.Get("/services/playback/sceneslist/" + CameraName + "/" + recordDay.Day)) {
                         if (response.StatusCode == HttpStatusCode.OK) {
                             using (Stream stream = response.GetResponseStream()) {
-                                stream.ReadTimeout = Config.Data.Timeout;
-                                stream.WriteTimeout = Config.Data.Timeout;
+                                // Response streams of .NET Core have no timeouts of their own.
+                                if (stream.CanTimeout) {
+                                    stream.ReadTimeout = Config.Data.Timeout;
+                                    stream.WriteTimeout = Config.Data.Timeout;
+                                }
                                 using (StreamReader reader = new StreamReader(stream)) {
                                     lock (this) {
                                         recordDay.SceneList.Clear();

@@ -1,0 +1,120 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using go1984Mobile;
+using Xunit;
+
+namespace torlaNia.Tests
+{
+    // Starts the camera-server stand-in (stubs/CameraServer) on a free loopback port with a
+    // temporary data folder.
+    sealed class CameraServer : IDisposable
+    {
+        public readonly string Data = Directory.CreateTempSubdirectory("camserver").FullName;
+        public readonly int Port;
+        private readonly Process process;
+
+        public CameraServer()
+        {
+            Directory.CreateDirectory(Path.Combine(Data, "Cam 1", "20261201"));
+            Directory.CreateDirectory(Path.Combine(Data, "Cam 1", "20261202"));
+            foreach (string scene in new[] { "080000.avi", "173000.avi", "120000.avi" })
+                File.WriteAllBytes(Path.Combine(Data, "Cam 1", "20261202", scene), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            File.WriteAllLines(Path.Combine(Data, "io.txt"), new[] { "Light;0", "Door;1" });
+
+            TcpListener free = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            Port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+
+            // tests/bin/{Configuration}/net10.0 -> stubs/CameraServer/bin/{Configuration}/net10.0
+            DirectoryInfo bin = new DirectoryInfo(AppContext.BaseDirectory);
+            string dll = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "stubs", "CameraServer", "bin", bin.Parent.Name, "net10.0", "CameraServer.dll");
+            ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+            foreach (string arg in new[] { dll, Port.ToString(), Data, "user", "secret" })
+                start.ArgumentList.Add(arg);
+            process = Process.Start(start);
+            // The server writes one line once it listens.
+            process.StandardOutput.ReadLine();
+        }
+
+        public go1984Mobile.WebClient Client(string password)
+        {
+            return new go1984Mobile.WebClient(new Log(100), "127.0.0.1", Port, "user", password, "Tests", false);
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            Directory.Delete(Data, true);
+        }
+    }
+
+    public class WebClientTests
+    {
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 400 && !done(); i++)
+                Thread.Sleep(25);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void Recording_ReadsDaysAndScenesFromTheServer()
+        {
+            using CameraServer server = new CameraServer();
+            Recording recording = new Recording(server.Client("secret"), "Cam 1");
+
+            Assert.True(recording.RequestDayList());
+            WaitFor(() => recording.DayListReceived);
+            Assert.Equal(new[] { "20261201", "20261202" }, recording.DayList.Select(d => d.Day));
+            Assert.Null(recording.FindRecordDay(new DateTime(2026, 12, 3)));
+
+            Recording.RecordDay day = recording.FindRecordDay(new DateTime(2026, 12, 2, 17, 30, 0));
+            Assert.True(recording.RequestScenesOfDay(day));
+            WaitFor(() => day.ScenesReceived);
+            Assert.Equal(new[] { "173000.avi", "120000.avi", "080000.avi" }, day.SceneList);
+        }
+
+        [Fact]
+        public void Recording_WrongPasswordFailsAndTheListCanBeAskedAgain()
+        {
+            using CameraServer server = new CameraServer();
+            go1984Mobile.WebClient wc = server.Client("wrong");
+            Recording recording = new Recording(wc, "Cam 1");
+
+            Assert.True(recording.RequestDayList());
+            WaitFor(() => !recording.RequestDayListActive);
+            Assert.False(recording.DayListReceived);
+
+            wc.Password = "secret";
+            Assert.True(recording.RequestDayList());
+            WaitFor(() => recording.DayListReceived);
+            Assert.Equal(2, recording.DayList.Count);
+        }
+
+        [Fact]
+        public void IO_ListIsReadAndSwitchedByTheLocalGetIORequest()
+        {
+            using CameraServer server = new CameraServer();
+            go1984Mobile.WebClient wc = server.Client("secret");
+
+            wc.GetIOList();
+            Assert.Equal(new[] { "Light False", "Door True" }, wc.IOList.Select(io => io.Name + " " + io.IsOn));
+
+            // Window1 sends the state the item shows; the I/O switches to the other one.
+            wc.Get(Camera.LOCAL_GET_IO + "name=Light&state=0").Close();
+            wc.GetIOList();
+            Assert.Equal(new[] { "Light True", "Door True" }, wc.IOList.Select(io => io.Name + " " + io.IsOn));
+
+            // A refused read keeps the list it had.
+            wc.Password = "wrong";
+            wc.GetIOList();
+            Assert.Equal(2, wc.IOList.Count);
+        }
+    }
+}
