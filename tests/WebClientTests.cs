@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -17,12 +18,16 @@ namespace torlaNia.Tests
         public readonly int Port;
         private readonly Process process;
 
-        public CameraServer()
+        // Without a camera, Connect builds no Camera (which needs WPF).
+        public CameraServer(bool withCamera = true)
         {
-            Directory.CreateDirectory(Path.Combine(Data, "Cam 1", "20261201"));
-            Directory.CreateDirectory(Path.Combine(Data, "Cam 1", "20261202"));
-            foreach (string scene in new[] { "080000.avi", "173000.avi", "120000.avi" })
-                File.WriteAllBytes(Path.Combine(Data, "Cam 1", "20261202", scene), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            if (withCamera)
+            {
+                Directory.CreateDirectory(Path.Combine(Data, "Cam 1", "20261201"));
+                Directory.CreateDirectory(Path.Combine(Data, "Cam 1", "20261202"));
+                foreach (string scene in new[] { "080000.avi", "173000.avi", "120000.avi" })
+                    File.WriteAllBytes(Path.Combine(Data, "Cam 1", "20261202", scene), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            }
             File.WriteAllLines(Path.Combine(Data, "io.txt"), new[] { "Light;0", "Door;1" });
 
             TcpListener free = new TcpListener(System.Net.IPAddress.Loopback, 0);
@@ -48,9 +53,13 @@ namespace torlaNia.Tests
 
         public void Dispose()
         {
-            process.Kill();
-            process.WaitForExit();
-            Directory.Delete(Data, true);
+            if (!process.HasExited)
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
+            if (Directory.Exists(Data))
+                Directory.Delete(Data, true);
         }
     }
 
@@ -115,6 +124,37 @@ namespace torlaNia.Tests
             wc.Password = "wrong";
             wc.GetIOList();
             Assert.Equal(2, wc.IOList.Count);
+        }
+
+        [Fact]
+        public void Connect_RefusedLogonThenConnectedUntilTheServerStops()
+        {
+            using CameraServer server = new CameraServer(false);
+            go1984Mobile.WebClient wc = server.Client("wrong");
+            List<string> events = new List<string>();
+            wc.ConnectionStateEvent += (s, e) => { lock (events) events.Add(e.OldConnectionState + ">" + e.ConnectionState); };
+            wc.ErrorStateEvent += (s, e) => { lock (events) events.Add(e.ErrorState.ToString()); };
+            wc.ConnectedEvent += (s, e) => { lock (events) events.Add("connected"); };
+            wc.DisconnectedEvent += (s, e) => { lock (events) events.Add("lost"); };
+            bool Has(string e) { lock (events) return events.Contains(e); }
+
+            wc.Connect();
+            WaitFor(() => Has("Disconnecting>Disconnected"));
+            Assert.Equal(new[] { "Disconnected>Connecting", "LogonRefused", "Connecting>Disconnecting", "Disconnecting>Disconnected" }, events);
+
+            events.Clear();
+            wc.Password = "secret";
+            wc.Connect();
+            WaitFor(() => Has("connected"));
+            Assert.Equal(new[] { "Disconnected>Connecting", "None", "Connecting>Connected", "connected" }, events);
+            Assert.NotNull(wc.License.Code);
+            Assert.Equal(0, wc.License.Count);
+            Assert.Equal(2, wc.IOList.Count);
+
+            // The polling thread notices that the server no longer answers.
+            server.Dispose();
+            WaitFor(() => Has("lost"));
+            Assert.Equal(go1984Mobile.WebClient.StateConnection.Disconnected, wc.ConnectionState);
         }
     }
 }
