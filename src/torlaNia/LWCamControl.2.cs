@@ -65,7 +65,7 @@ namespace torlaNia
 				}
 				else
 				{
-					int StartOffsetForExport = Math.Min(10, scene.Count);
+					int StartOffsetForExport = Math.Min(10, scene.Count - 1);
 					using (MemoryStream FirstStream = scene.GetJpg(0))
 					{
 						using (MemoryStream SecondStream = scene.GetJpg(StartOffsetForExport))

@@ -1,19 +1,10 @@
-using System;
 using System.Reflection;
 using System.Security;
-using System.Windows;
 
 namespace torlaNia
 {
     public partial class LWCamControl
     {
-        public partial class PrevNextSceneEventArgs
-        {
-            [SecuritySafeCritical]
-            internal static void Ⴀ<T1, T2>(T1 component, T2 resourceLocator, char keyA, int keyB) where T1: class where T2: Uri =>
-                Application.LoadComponent(component, resourceLocator);
-        }
-
         public partial class DeleteEventArgs
         {
             // Stands for a hidden call with no arguments and no result.
