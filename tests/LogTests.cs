@@ -9,12 +9,12 @@ namespace torlaNia.Tests
     public class LogTests
     {
         [Fact]
-        public void QueueKeepsMaxLineCountMinusOne()
+        public void QueueKeepsMaxLineCount()
         {
             var log = new Log(3);
             foreach (string line in new[] { "a", "b", "c", "d" })
                 log.WritelnInfo(line);
-            Assert.Equal(new[] { "c", "d" }, log.LogQueue.Select(l => l.Substring(l.Length - 1)));
+            Assert.Equal(new[] { "b", "c", "d" }, log.LogQueue.Select(l => l.Substring(l.Length - 1)));
         }
 
         [Fact]

@@ -115,8 +115,8 @@ namespace torlaNia.Tests
             wc.GetIOList();
             Assert.Equal(new[] { "Light False", "Door True" }, wc.IOList.Select(io => io.Name + " " + io.IsOn));
 
-            // Window1 sends the state the item shows; the I/O switches to the other one.
-            wc.Get(Camera.LOCAL_GET_IO + "name=Light&state=0").Close();
+            // Window1 sends the state the I/O is switched to, the opposite of the one it shows.
+            wc.Get(Camera.LOCAL_GET_IO + "name=Light&state=1").Close();
             wc.GetIOList();
             Assert.Equal(new[] { "Light True", "Door True" }, wc.IOList.Select(io => io.Name + " " + io.IsOn));
 

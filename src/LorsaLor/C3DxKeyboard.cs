@@ -61,10 +61,9 @@ namespace LorsaLor
 					// The COM event is found by name at run time; if absent, GetEvent returns null
 					// and the next line throws.
 					EventInfo oEvInfo = m_tyComKeyboard.GetEvent("KeyUp");
-					// Built from value.Method alone, so the handler must be a static method
-					// matching the COM event's handler type; otherwise CreateDelegate throws and
-					// nothing is attached.
-					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Method);
+					// Built from value's target and method, so the handler must match the COM
+					// event's handler type; otherwise CreateDelegate throws and nothing is attached.
+					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Target, value.Method);
 					oEvInfo.AddEventHandler(m_oComKeyboard, dlgt);
 				}
 				catch(Exception e)
@@ -78,8 +77,8 @@ namespace LorsaLor
 				{
 					EventInfo oEvInfo = m_tyComKeyboard.GetEvent("KeyUp");
 					// A freshly built delegate still detaches the earlier one, since delegates to
-					// the same static method compare equal.
-					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Method);
+					// the same target and method compare equal.
+					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Target, value.Method);
 					oEvInfo.RemoveEventHandler(m_oComKeyboard, dlgt);
 				}
 				catch(Exception e)
@@ -96,7 +95,7 @@ namespace LorsaLor
 				try
 				{
 					EventInfo oEvInfo = m_tyComKeyboard.GetEvent("KeyDown");
-					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Method);
+					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Target, value.Method);
 					oEvInfo.AddEventHandler(m_oComKeyboard, dlgt);
 				}
 				catch(Exception e)
@@ -109,7 +108,7 @@ namespace LorsaLor
 				try
 				{
 					EventInfo oEvInfo = m_tyComKeyboard.GetEvent("KeyDown");
-					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Method);
+					Delegate dlgt = Delegate.CreateDelegate(oEvInfo.EventHandlerType, value.Target, value.Method);
 					oEvInfo.RemoveEventHandler(m_oComKeyboard, dlgt);
 				}
 				catch(Exception e)

@@ -147,12 +147,13 @@ namespace Wpf_Ijl
             // Get the number of frames
             uint nrFrames = (uint)Count;
 
+            BinaryWriter aviStream = null;
             try
             {
                 byte[] temp;
 
                 //Create an AVI stream file
-                BinaryWriter aviStream = new BinaryWriter( File.Open( aviFilename, FileMode.Create ), ASCIIEncoding.UTF8 );
+                aviStream = new BinaryWriter( File.Open( aviFilename, FileMode.Create ), ASCIIEncoding.UTF8 );
 
                 //RIFF header, the size is patched once the file is complete
                 temp = new byte[] { 82, 73, 70, 70 };
@@ -233,8 +234,9 @@ namespace Wpf_Ijl
                 header.streamList.streamHeader.dwFlags = 0;
                 header.streamList.streamHeader.dwPriorityLanguage = 0;
                 header.streamList.streamHeader.dwInitialFrames = 0;
-                header.streamList.streamHeader.dwScale = 1;
-                header.streamList.streamHeader.dwRate = 10;
+                // dwRate / dwScale is the frame rate, the same frameTime as the main header.
+                header.streamList.streamHeader.dwScale = frameTime;
+                header.streamList.streamHeader.dwRate = 1000000;
                 header.streamList.streamHeader.dwStart = 0;
                 header.streamList.streamHeader.dwLength = nrFrames;    // How long this stream will play, in units of dwRate
                 header.streamList.streamHeader.dwSuggestedBufferSize = 0;
@@ -320,8 +322,8 @@ namespace Wpf_Ijl
                     // Images must align to 8 bytes
                     int remainder = jpgImage.Length % 8;
                     // Pads with 255 bytes up to the next multiple of 8, e.g. 1001 bytes leaves a
-                    // remainder of 1, so 7 bytes are added, giving 1008.
-                    for ( int pi = 0; pi < 8 - remainder; pi++ )
+                    // remainder of 1, so 7 bytes are added, giving 1008; a multiple of 8 gets none.
+                    for ( int pi = 0; pi < ( 8 - remainder ) % 8; pi++ )
                     {
                         // Fill with bytes of value 255
                         jpgImage = LWExtension.Append( jpgImage, (byte)255 );
@@ -383,6 +385,12 @@ namespace Wpf_Ijl
                 // rather than passed to the caller.
                 System.Windows.Forms.MessageBox.Show( "Could not export AVI file"
                     + e.Message );
+            }
+            finally
+            {
+                // Closes the file when the export fails part way; closing twice does no harm.
+                if ( aviStream != null )
+                    aviStream.Close();
             }
         }
     }

@@ -77,8 +77,14 @@ namespace go1984Mobile
             XmlTextWriter textWriter = new XmlTextWriter(FileName, System.Text.Encoding.UTF8);
             XmlSerializer serializer = new XmlSerializer(typeof(ConfigData));
 
-            serializer.Serialize(textWriter, _Data);
-            textWriter.Close();
+            try
+            {
+                serializer.Serialize(textWriter, _Data);
+            }
+            finally
+            {
+                textWriter.Close();
+            }
         }
 
         public void Load(string FileName)
@@ -91,8 +97,14 @@ namespace go1984Mobile
 
             // Elements missing from the file keep the field defaults. References taken earlier
             // from Data still point to the old object.
-            _Data = (ConfigData)deSerializer.Deserialize(textReader);
-            textReader.Close();
+            try
+            {
+                _Data = (ConfigData)deSerializer.Deserialize(textReader);
+            }
+            finally
+            {
+                textReader.Close();
+            }
         }
 
         private Config()

@@ -132,7 +132,7 @@ namespace go1984Mobile
 
                             StringBuilder aLine = new StringBuilder();
                             // check for comment
-                            for (int i = 0; i < 6; i++)
+                            for (int i = 0; i < 7; i++)
                             {
                                 aLine.Append((char) di.ReadByte());
                             }

@@ -57,7 +57,7 @@ namespace go1984Mobile
                 // If we're on the limit, we dequeue one entry.
                 // Since memory is allocated for the total line count
                 // we do not need to allocate anything here.
-                if (_LogQueue.Count >= _MaxLineCount - 1)
+                if (_LogQueue.Count >= _MaxLineCount)
                     _LogQueue.Dequeue();
 
                 // Write to the log window

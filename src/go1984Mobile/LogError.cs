@@ -24,7 +24,7 @@ namespace go1984Mobile
 			// Must run before the FileStream opens, because FileStream throws
 			// DirectoryNotFoundException when the folder is missing.
 			torlaNia.Viewlist.View.DescendingComparer.Ⴈ<string>(directory, 'ã', '\u0095');
-			using(var fs = new FileStream(filePath, FileMode.OpenOrCreate))
+			using(var fs = new FileStream(filePath, FileMode.Create))
 			using(var sw = new StreamWriter(fs, System.Text.Encoding.UTF8))
 			{
 				// Enumerate the queue while holding the lock on this instance, since a collection

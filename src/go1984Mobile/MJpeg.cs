@@ -328,10 +328,9 @@ namespace go1984Mobile
                     CopyBytes(reader, stream, chunkSize);
                     if (!ShutDown && JpegReceiveProgressEvent != null && nContentLength > 5)
                     {
-                        // The reported value is i * chunkSize, so the last report inside the loop
-                        // is 9 * chunkSize; the full length is reported only after the remainder
-                        // is read.
-                        JpegReceiveProgressEvent(this, new JpegReceiveProgressEventArgs(this, i * chunkSize, nContentLength));
+                        // The reported value is the bytes read so far, (i + 1) * chunkSize; the full
+                        // length is reported only after the remainder is read.
+                        JpegReceiveProgressEvent(this, new JpegReceiveProgressEventArgs(this, (i + 1) * chunkSize, nContentLength));
                     }
                 }
             }

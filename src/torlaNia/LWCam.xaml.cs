@@ -196,8 +196,9 @@ namespace torlaNia
             if (this.Dispatcher.CheckAccess())
             {
                 // A new delegate to the same method still removes the original subscription, since
-                // delegates compare by target and method.
-                Resizer.SizeChanged -= new SizeChangedEventHandler(Resizer_SizeChanged);
+                // delegates compare by target and method. A second call finds Resizer already null.
+                if (Resizer != null)
+                    Resizer.SizeChanged -= new SizeChangedEventHandler(Resizer_SizeChanged);
                 Resizer = null;
                 RecordingControl.RecordingControlEvent -= new lwRecordingControls.RecordingControlEventHandler(RecordingControl_CallbackClick);
                 if (_mjpeg != null)

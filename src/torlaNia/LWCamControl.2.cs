@@ -84,7 +84,8 @@ namespace torlaNia
 							int width;
 							int height;
 							GetImageSize(FirstJpeg.JpegBytes, out width, out height);
-							scene.ExportToAvi(sfd.FileName, width, height, 10d);
+							// Frames without timestamps give no usable rate; they are written at 10 fps.
+							scene.ExportToAvi(sfd.FileName, width, height, FPS > 0 && !double.IsInfinity(FPS) ? FPS : 10d);
 						}
 					}
 
@@ -96,6 +97,8 @@ namespace torlaNia
 		{
 			isExportingAVI = false;
             RecordingControl.hj.IsEnabled = true;
+			if (e.Error != null)
+				MessageBox.Show(e.Error.Message, "Exporting ", MessageBoxButton.OK);
 		}
 
 
@@ -126,7 +129,7 @@ namespace torlaNia
 			RecordingControl.IsPlaying = true;
 
 			NextJpegTimer = new DispatcherTimer();
-			NextJpegTimer.Interval = new TimeSpan(0, 0, 0, 0, (int)scene.ImageDirectory[0].Pause);
+			NextJpegTimer.Interval = new TimeSpan(0, 0, 0, 0, (int)(scene.ImageDirectory[0].Pause * 24 * 60 * 60 * 1000));
 			NextJpegTimer.Tick += new EventHandler(NextJpegTimer_Tick);
 
 			NextJpegTimer.IsEnabled = true;

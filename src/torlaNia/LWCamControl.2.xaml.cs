@@ -213,7 +213,7 @@ namespace torlaNia
                     // animation is turned off first.
                     if (scene == null)
                     {
-                        if (Settings.Default.AutoPlayNextScene == true)
+                        if (Settings.Default.AutoPlayNextScene == true && NextSceneFile != null)
                         {
                             if (_mjpeg != null)
                                 _mjpeg.ShutDown = true;

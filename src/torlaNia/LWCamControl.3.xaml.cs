@@ -13,7 +13,7 @@ namespace torlaNia {
 
     public partial class LWCamControl : UserControl, IDisposable {
         /// <summary>
-        /// Any exception while copying, asking or writing is caught and ends the save.
+        /// Any exception while copying, asking or writing is caught, shown and ends the save.
         /// </summary>
         private void saveJPegToDisk() {
             using (MemoryStream memoryStream = new MemoryStream()) {
@@ -29,7 +29,8 @@ namespace torlaNia {
                         File.WriteAllBytes(fileDialog.FileName, memoryStream.ToArray());
                     }
                 }
-                catch (Exception) {
+                catch (Exception e) {
+                    MessageBox.Show(e.Message, Properties.Resources.pictureString, MessageBoxButton.OK);
                 }
             }
         }
@@ -81,8 +82,8 @@ namespace torlaNia {
         private void Cam2DImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
             LWCamControl.ClickEventArgs clickEvent = null;
 
-            // In View mode the end point and size are scaled to bitmap pixels. In Live mode they
-            // stay in displayed pixels, with the image's shown size as width and height.
+            // The end point and size are scaled to bitmap pixels like the press point. In Live mode
+            // the image's shown size gives width and height.
             if (Window1.Mode == ApplicationMode.View) {
                 #region 区域放大
 
@@ -117,8 +118,9 @@ namespace torlaNia {
 
                 if (_mjpeg != null) {
                     if (Keyboard.Modifiers == ModifierKeys.Control) {
-                        AereaCoord1.X = e.GetPosition(this.Cam2DImage).X;
-                        AereaCoord1.Y = e.GetPosition(this.Cam2DImage).Y;
+                        double multi = Math.Min(this._writeableBitmap.PixelWidth / this.Cam2DImage.ActualWidth, this._writeableBitmap.PixelHeight / this.Cam2DImage.ActualHeight);
+                        AereaCoord1.X = e.GetPosition(this.Cam2DImage).X * multi;
+                        AereaCoord1.Y = e.GetPosition(this.Cam2DImage).Y * multi;
 
                         clickEvent = new LWCamControl.ClickEventArgs {
                             Cam = this._mjpeg.Camera.Name,
@@ -127,8 +129,8 @@ namespace torlaNia {
                             y = (int)AereaCoord.Y,
                             x2 = (int)AereaCoord1.X,
                             y2 = (int)AereaCoord1.Y,
-                            width = (int)this.Cam2DImage.ActualWidth,
-                            height = (int)this.Cam2DImage.ActualHeight
+                            width = (int)(this.Cam2DImage.ActualWidth * multi),
+                            height = (int)(this.Cam2DImage.ActualHeight * multi)
                         };
 
                         System.Console.WriteLine("x:" + clickEvent.x + ",y:" + clickEvent.y + ",x2:" + clickEvent.x2 + ",y2:" + clickEvent.y2 + ",width:" + clickEvent.width + ",height:" + clickEvent.height);

@@ -211,7 +211,7 @@ namespace torlaNia
 			// The old stream is flagged to shut down before the new one replaces it.
 			if(_mjpeg!=null)
 				_mjpeg.ShutDown = true;
-			camera = new MJpeg(wc, wc.FindCamera((string)i.Content), (int)Height, (int)Height, 80, Properties.Resources.big, 0, false,2,5000, 100);
+			camera = new MJpeg(wc, wc.FindCamera((string)i.Content), (int)Width, (int)Height, 80, Properties.Resources.big, 0, false,2,5000, 100);
 			Mjpeg = null;
 			Mjpeg = camera;
 			

@@ -110,8 +110,15 @@ namespace torlaNia
                             if (rIris != 0)
                                 s += Hostlist.Host.DescendingComparer.Iris + rIris;
 
-                            System.Net.HttpWebResponse r = GetActiveWC().Get(s);
-                            r.Close();
+                            // Failures are ignored, as for a click or an area zoom.
+                            try
+                            {
+                                System.Net.HttpWebResponse r = GetActiveWC().Get(s);
+                                r.Close();
+                            }
+                            catch (Exception)
+                            {
+                            }
                         }
 
         }

@@ -112,9 +112,11 @@ namespace torlaNia
             try
             {
                     XmlSerializer s = new XmlSerializer(typeof(Viewlist));
-                    TextWriter w = new StreamWriter(AppDataPath + @"\views.xml");
-                    s.Serialize(w, Views);
-                    w.Close();
+                    using (TextWriter w = new StreamWriter(AppDataPath + @"\views.xml"))
+                    {
+                        s.Serialize(w, Views);
+                        w.Close();
+                    }
             }
             catch (Exception)
             {

@@ -27,9 +27,11 @@ namespace torlaNia
                 try
                 {
                     XmlSerializer ser = new XmlSerializer(typeof(Hostlist));
-                    TextReader reader = new StreamReader(Path.Combine(AppDataPath, "hosts.xml"));
-                    Hosts = (Hostlist)ser.Deserialize(reader);
-                    reader.Close();
+                    using (TextReader reader = new StreamReader(Path.Combine(AppDataPath, "hosts.xml")))
+                    {
+                        Hosts = (Hostlist)ser.Deserialize(reader);
+                        reader.Close();
+                    }
                 }
                 catch (Exception)
                 {
@@ -89,8 +91,10 @@ namespace torlaNia
                 item.PreviewMouseLeftButtonDown += AddHostItem_PreviewMouseLeftButtonDown;
                 HostsListView.Items.Add(item);
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                log.Writeln(ex);
+            }
         }
 
         #region events, handlers and delegates
@@ -104,7 +108,7 @@ namespace torlaNia
 
                 lwListViewItem item = new lwListViewItem();
                 item.Style = (Style)FindResource("HostListViewItemStyle");
-                item.Template = (ControlTemplate)FindResource("NewConfigListViewItem");
+                item.Template = (ControlTemplate)FindResource("ConfigListViewItem");
                 
                 item.PreviewMouseLeftButtonDown += HostsItem_PreviewMouseLeftButtonDown;
 
@@ -175,7 +179,7 @@ namespace torlaNia
 
             HostSettings hs = new HostSettings(Hosts.Hosts[Hosts.FindHostbyGuid(Guid)], EditMode);
             // Centres the dialog over the first column, and vertically over the first two rows.
-            hs.Left = this.Left + (this.LayoutRoot.ColumnDefinitions[0].ActualWidth - hs.ActualWidth) / 2;
+            hs.Left = this.Left + (this.LayoutRoot.ColumnDefinitions[0].ActualWidth - hs.Width) / 2;
             hs.Top = this.Top + ((this.LayoutRoot.RowDefinitions[0].ActualHeight + this.LayoutRoot.RowDefinitions[1].ActualHeight) - hs.Height) / 2;
             // The storyboard is started as controllable so it can be removed once the modal dialog
             // closes.
@@ -207,6 +211,10 @@ namespace torlaNia
                     if (ConnectButton.IsOn)
                     {
                         h.Wc.Disconnect();
+                        h.Wc.ConnectedEvent -= _ConnectedEventHandler;
+                        h.Wc.ConnectionStateEvent -= _ConnectionStateEvent;
+                        h.Wc.DisconnectedEvent -= _DisconnectedEvent;
+                        h.Wc.ErrorStateEvent -= _ErrorStateEvent;
                         h.Wc.ConnectedEvent += _ConnectedEventHandler;
                         h.Wc.ConnectionStateEvent += _ConnectionStateEvent;
                         h.Wc.DisconnectedEvent += _DisconnectedEvent;
@@ -217,8 +225,8 @@ namespace torlaNia
                         h.Wc.Port = h.Port;
                         h.Wc.Username = h.Username;
                         h.Wc.Password = h.PasswordClear;
-                        h.Wc.Connect();
                         h.Wc.isSSL = h.isSSL;
+                        h.Wc.Connect();
                         UpdateCameraListView();
                         
                         UpdateIOListView();

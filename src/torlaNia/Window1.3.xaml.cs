@@ -58,7 +58,7 @@ namespace torlaNia {
                 // A Path on a selected item is first checked for the delete icon. A Path anywhere
                 // else goes to the switch branch below.
                 if (source is System.Windows.Shapes.Path && lwli.IsSelected) {
-                    if ((source as System.Windows.Shapes.Path).Name == torlaNia.Properties.Resources.DeleteView
+                    if ((source as System.Windows.Shapes.Path).Name == torlaNia.Properties.Resources.ResourceNames.DeleteView
                         && ChangesEnabled()) {
                         if (MessageBox.Show(torlaNia.Properties.Resources.DeleteView, "",
                             MessageBoxButton.OKCancel, MessageBoxImage.Question, MessageBoxResult.Cancel) == MessageBoxResult.OK) {
@@ -137,7 +137,7 @@ namespace torlaNia {
         /// </summary>
         private void ViewsListView_KeyUp(object sender, KeyEventArgs e) {
             if (e.Key == Key.Up || e.Key == Key.Down) {
-                if (((ListViewItem)ViewsListView.SelectedItem).Content.ToString() == torlaNia.Properties.Resources.New) {
+                if (((ListViewItem)ViewsListView.SelectedItem).Content.ToString() != torlaNia.Properties.Resources.New) {
                     AlarmAllowed = false;
                     disableSaveViewButton();
                     Mode = ApplicationMode.View;

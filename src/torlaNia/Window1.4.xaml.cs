@@ -144,9 +144,9 @@ namespace torlaNia
                 c.Top = (v.ViewItems[i].rTop) * ViewCanvas.ActualHeight;
                 c.Hosts = Hosts;
                 c.Is3DImage = false;
-                // A non-zero rWidth makes the absolute values on a 1920 x 1600 reference grid win.
+                // An item with rWidth zero has only absolute values, on a 1920 x 1600 reference grid.
                 // For example, on a 1000 wide canvas, Width 960 gives 500 and Left 480 gives 250.
-                if (v.ViewItems[i].rWidth != 0.0)     // on resize if both of it are one it is Bug
+                if (v.ViewItems[i].rWidth == 0.0)     // on resize if both of it are one it is Bug
                 {
                     c.Width = (Int32)(ViewCanvas.ActualWidth) * (v.ViewItems[i].Width) / 1920;
                     c.Height = (Int32)(ViewCanvas.ActualHeight) * (v.ViewItems[i].Height) / 1600;

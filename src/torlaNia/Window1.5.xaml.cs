@@ -152,8 +152,10 @@ namespace torlaNia
                             // Short pause between stopping the old stream and opening the new one.
                             System.Threading.Thread.Sleep(20);
                             // The main view stays in place but gets a new stream for the clicked
-                            // camera, with the same size, compression and sync settings. The old
-                            // stream is shut down and detached from its web client first.
+                            // camera, on that camera's web client, with the same size, compression
+                            // and sync settings. The old stream is shut down and detached from its
+                            // web client first.
+                            item.wc = cam.wc;
                             item.Mjpeg = new MJpeg(cam.wc, cam.Mjpeg.Camera, cam.Mjpeg.Width, cam.Mjpeg.Height, cam.Mjpeg.CompressionLevel, EyeImage.Image, 0, false, cam.Mjpeg.SyncMaxCount, cam.Mjpeg.SyncTimeout, 100);
                             // Only the first main camera found is re-pointed.
                             break;

@@ -106,7 +106,7 @@ namespace torlaNia
 
 				// Thumbs per row from the viewer width and the thumb width plus spacing. Example:
 				// 840 / (200 + 5) = 4.
-				var countin = (int)ThumbScrollViewer.ActualWidth / (int)(currenThumb.ActualWidth + 5);
+				var countin = (int)ThumbScrollViewer.ActualWidth / (int)(currenThumb.Width + 5);
         
                 // falls ActualWidth noch auf zero steht, abbrechen.
                 if( countin == 0 )

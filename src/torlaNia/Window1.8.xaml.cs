@@ -42,11 +42,13 @@ namespace torlaNia
                 if (bNeedWindowInit)
                     InitWindow();
 
-                // Handlers are only attached on the first request for this camera; once its day
-                // list has arrived, RefreshDayList is called instead, so they are not attached
-                // again.
+                // Handlers are only attached on requests for this camera before its day list has
+                // arrived, once each, as an earlier request's are removed first; afterwards
+                // RefreshDayList is called instead.
                 if (!ActiveCamera.Recording.DayListReceived)
                 {
+                    ActiveCamera.Recording.DayListReceivedEvent -= new System.EventHandler(Recording_DayListReceivedEvent);
+                    ActiveCamera.Recording.SceneListReceivedEvent -= new EventHandler<SceneListReceivedEventArgs>(Recording_SceneListReceivedEvent);
                     ActiveCamera.Recording.DayListReceivedEvent += new System.EventHandler(Recording_DayListReceivedEvent);
                     ActiveCamera.Recording.SceneListReceivedEvent += new EventHandler<SceneListReceivedEventArgs>(Recording_SceneListReceivedEvent);
                     ActiveCamera.Recording.RequestDayList();
@@ -186,8 +188,9 @@ namespace torlaNia
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                log.Writeln(ex);
             }
         }
 
@@ -204,11 +207,11 @@ namespace torlaNia
 
         void Recording_DayListReceivedEvent(object sender, EventArgs e)
         {
-            if (!ActiveCamera.Recording.DayListReceived)
+            // A camera without recordings has an empty DayList and no scenes to request.
+            if (!ActiveCamera.Recording.DayListReceived || ActiveCamera.Recording.DayList.Count == 0)
                 return;
 
-            // The DayList must hold at least one entry, or the index Count - 1 is -1 and this
-            // throws; outside recording mode the last entry's scenes are requested.
+            // Outside recording mode the last entry's scenes are requested.
             string year = ActiveCamera.Recording.DayList[ActiveCamera.Recording.DayList.Count - 1].Day.Substring(0, 4);
             string day = ActiveCamera.Recording.DayList[ActiveCamera.Recording.DayList.Count - 1].Day.Substring(4, 2);
             // Characters 4–5 go into DateTime's month parameter and 6–7 into its day parameter, so

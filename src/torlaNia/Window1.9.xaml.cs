@@ -101,7 +101,7 @@ namespace torlaNia
 
             // Whole thumbnail rows that fit. For example, a height of 430 with both margins at 10
             // gives 410 / 136 = 3 rows, so max is 9.
-            int quoty = (int)(s1.Height - p.Margin.Left - p.Margin.Bottom) / 136;
+            int quoty = (int)(s1.Height - p.Margin.Top - p.Margin.Bottom) / 136;
 
             // A panel smaller than one cell gives max 0. The loop then adds nothing and Next is
             // disabled.
@@ -344,9 +344,14 @@ namespace torlaNia
                     {
 
                         // Hosts that are already connected are skipped, so handlers are added only
-                        // to clients being connected.
+                        // to clients being connected. Handlers from an earlier connect are removed
+                        // first, so each is added once.
                         if (Hosts.Hosts[i].Wc.ConnectionState != go1984Mobile.WebClient.StateConnection.Connected)
                         {
+                            Hosts.Hosts[i].Wc.ConnectedEvent -= _ConnectedEventHandler;
+                            Hosts.Hosts[i].Wc.ConnectionStateEvent -= _ConnectionStateEvent;
+                            Hosts.Hosts[i].Wc.DisconnectedEvent -= _DisconnectedEvent;
+                            Hosts.Hosts[i].Wc.ErrorStateEvent -= _ErrorStateEvent;
                             Hosts.Hosts[i].Wc.ConnectedEvent += _ConnectedEventHandler;
                             Hosts.Hosts[i].Wc.ConnectionStateEvent += _ConnectionStateEvent;
                             Hosts.Hosts[i].Wc.DisconnectedEvent += _DisconnectedEvent;

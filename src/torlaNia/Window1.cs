@@ -273,8 +273,9 @@ namespace torlaNia
                             IOItem.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(IOListViewItem_PreviewMouseLeftButtonDown);
                             IOListView.Items.Add(IOItem);
                         }
-                        catch (System.Exception)
+                        catch (System.Exception ex)
                         {
+                            log.Writeln(ex);
                         }
                     }
                 }
@@ -294,9 +295,9 @@ namespace torlaNia
         {
             lwIOListViewItem IOItem = sender as lwIOListViewItem;
 
-            // The request carries the item's state as it reads when the mouse goes down: "1" for
-            // on, "0" for off. The Preview event runs before the item handles the click itself.
-            string IO = IOItem.IOStatus ? "1" : "0";
+            // The request carries the state the I/O is switched to, the opposite of the one the
+            // item shows: "1" for on, "0" for off.
+            string IO = IOItem.IOStatus ? "0" : "1";
 
             go1984Mobile.WebClient Wc = Hosts.Hosts[Hosts.FindHostbyGuid(IOItem.Guid)].Wc;
             Wc.Get(go1984Mobile.Camera.LOCAL_GET_IO + "name=" + IOItem.Content + "&state=" + IO);

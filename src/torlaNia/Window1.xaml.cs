@@ -550,12 +550,13 @@ namespace torlaNia
 				var x = new XmlSerializer(typeof(Hostlist));
 				// StreamWriter creates the file or overwrites an existing one, so each save
 				// replaces the whole host list.
-				var writer =
+				using (var writer =
 					new StreamWriter(
-						this.AppDataPath + Log.V8("t_[WKJ_VXLTU]U", 30));
-
-				x.Serialize(writer, this.Hosts);
-				writer.Close();
+						this.AppDataPath + Log.V8("t_[WKJ_VXLTU]U", 30)))
+				{
+					x.Serialize(writer, this.Hosts);
+					writer.Close();
+				}
 			}
 			catch (Exception)
 			{

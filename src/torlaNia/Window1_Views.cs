@@ -18,9 +18,11 @@ namespace torlaNia
                 try
                 {
                     XmlSerializer mySerializer = new XmlSerializer(typeof(Viewlist));
-                    TextReader myReader = new StreamReader(AppDataPath + "\\" + Properties.Resources.ViewConfig);
-                    Views = (Viewlist)mySerializer.Deserialize(myReader);
-                    myReader.Close();
+                    using (TextReader myReader = new StreamReader(AppDataPath + "\\" + Properties.Resources.ViewConfig))
+                    {
+                        Views = (Viewlist)mySerializer.Deserialize(myReader);
+                        myReader.Close();
+                    }
                 }
                 catch (Exception ex) {
                     // A missing or unreadable file only logs here and continues with an empty list
@@ -70,9 +72,11 @@ namespace torlaNia
                 {
                     Views = new Viewlist();
                     XmlSerializer mySerializer = new XmlSerializer(typeof(Viewlist));
-                    TextWriter myWriter = new StreamWriter(AppDataPath + "\\" + Properties.Resources.ViewConfig);
-                    mySerializer.Serialize(myWriter, Views);
-                    myWriter.Close();
+                    using (TextWriter myWriter = new StreamWriter(AppDataPath + "\\" + Properties.Resources.ViewConfig))
+                    {
+                        mySerializer.Serialize(myWriter, Views);
+                        myWriter.Close();
+                    }
                 }
                 catch (Exception)
                 {

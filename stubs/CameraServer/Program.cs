@@ -16,7 +16,7 @@
 //   /services/alive?session=ID               404 once the session is unknown
 //   /services/cameralist                     camera;1 (PTZ) or camera;0
 //   /services/io/list                        the lines of io.txt
-//   /services/io/set?name=N&state=S          S is the state the client shows; N switches to the other
+//   /services/io/set?name=N&state=S          N is switched to state S
 //   /{web}/ptz?camera=C&...                  the query is added to C/ptz.txt
 //   /services/playback/recordinglist/{camera}                 the day folders
 //   /services/playback/sceneslist/{camera}/{day}              the scene files of that day
@@ -112,7 +112,7 @@ void Answer(HttpListenerRequest request, HttpListenerResponse response)
                 response.StatusCode = 404;
                 break;
             }
-            ios[i] = query["name"] + (query["state"] == "1" ? ";0" : ";1");
+            ios[i] = query["name"] + (query["state"] == "1" ? ";1" : ";0");
             File.WriteAllLines(Path.Combine(data, "io.txt"), ios);
             break;
         case [_, "ptz"] when query["camera"] != null && Directory.Exists(Path.Combine(data, query["camera"])):
