@@ -18,7 +18,7 @@ namespace torlaNia
         public delegate void delDrawImage(MJpeg.NewImageEventArgs e);
         public delegate void delDispose();
 
-        // Backing fields of the custom event accessors in LWCam.xaml.cs.
+        // Backing fields of the custom event accessors in LWCamControl.Lifetime.cs.
         private WheelEventHandler dx;
         private PrevNextSceneEventHandler dy;
         private ClickEventHandler dz;
