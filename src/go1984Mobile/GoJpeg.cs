@@ -76,9 +76,9 @@ namespace go1984Mobile
                 // Reparses the other frame's bytes, so timestamp, grid and mask are read again
                 // from the image rather than copied; a frame without JpegBytes makes MemoryStream
                 // throw.
-                using (Stream MemoryUnWiseCoding = new MemoryStream(Jpeg.JpegBytes))
+                using (Stream jpegStream = new MemoryStream(Jpeg.JpegBytes))
                 {
-                    LoadFromStream((MemoryUnWiseCoding as MemoryStream));
+                    LoadFromStream((jpegStream as MemoryStream));
                 }
 
         }
@@ -93,29 +93,29 @@ namespace go1984Mobile
             aMemStream.Seek(0, SeekOrigin.Begin);
             // Disposing the reader also closes aMemStream, so the caller cannot use that stream
             // after this call.
-            using (BinaryReader myFile = new BinaryReader(aMemStream))
+            using (BinaryReader sourceReader = new BinaryReader(aMemStream))
             {
-                JpegBytes = myFile.ReadBytes((int)aMemStream.Length);
+                JpegBytes = sourceReader.ReadBytes((int)aMemStream.Length);
             }
-            using (MemoryStream MemoryUnWiseCoding = new MemoryStream(JpegBytes))
+            using (MemoryStream jpegStream = new MemoryStream(JpegBytes))
             {
-                using (BinaryReader di = new BinaryReader(MemoryUnWiseCoding))
+                using (BinaryReader jpegReader = new BinaryReader(jpegStream))
                 {
                     // Stops at end of image or at the first comment segment; data with neither
                     // ends in EndOfStreamException from ReadByte.
                     while (!EndFound)
                     {
-                        byte byt = di.ReadByte();
+                        byte byt = jpegReader.ReadByte();
                         // look for the start of a marker
                         if (byt != 0xFF)
                         {
                             continue;
                         }
-                        byt = di.ReadByte();
+                        byt = jpegReader.ReadByte();
                         // further 0xFF bytes are fill bytes
                         while (byt == 0xFF)
                         {
-                            byt = di.ReadByte();
+                            byt = jpegReader.ReadByte();
                         }
                         if (byt == 0xD9)
                         {
@@ -125,31 +125,31 @@ namespace go1984Mobile
                         else if (byt == 0xFE)
                         {
                             // comment segment: skip its length
-                            di.ReadByte();
+                            jpegReader.ReadByte();
                             // The two bytes are the segment length; it does not bound the reads
                             // below.
-                            di.ReadByte();
+                            jpegReader.ReadByte();
 
                             StringBuilder aLine = new StringBuilder();
                             // check for comment
                             for (int i = 0; i < 7; i++)
                             {
-                                aLine.Append((char) di.ReadByte());
+                                aLine.Append((char) jpegReader.ReadByte());
                             }
                             if (aLine.ToString().Equals("COM JPG".Trim()) == true)
                             {
-                                di.ReadByte();
-                                di.ReadByte();
-                                di.ReadByte();
-                                di.ReadByte();
-                                if (di.ReadByte() == 2)
+                                jpegReader.ReadByte();
+                                jpegReader.ReadByte();
+                                jpegReader.ReadByte();
+                                jpegReader.ReadByte();
+                                if (jpegReader.ReadByte() == 2)
                                 {
                                     // BinaryReader reads little-endian, so the timestamp is an
                                     // 8-byte OLE Automation date followed by two 4-byte grid
                                     // sizes.
-                                    _TimeStamp = DateTime.FromOADate(di.ReadDouble());
-                                    _XSegment = di.ReadInt32();
-                                    _YSegment = di.ReadInt32();
+                                    _TimeStamp = DateTime.FromOADate(jpegReader.ReadDouble());
+                                    _XSegment = jpegReader.ReadInt32();
+                                    _YSegment = jpegReader.ReadInt32();
                                     // Each mask row is padded to whole bytes; for a 20 x 10 grid a
                                     // row takes 3 bytes and the mask 30. The long product cannot
                                     // overflow.
@@ -159,10 +159,10 @@ namespace go1984Mobile
                                     // A mask longer than the remaining bytes is dropped, so
                                     // IsMotion then reports no motion.
                                     if (maskLength > 0 &&
-                                        maskLength <= MemoryUnWiseCoding.Length - MemoryUnWiseCoding.Position)
+                                        maskLength <= jpegStream.Length - jpegStream.Position)
                                     {
                                         // with success read the  mono  image  data
-                                        _NewImageEventArgs.ML = di.ReadBytes((int)maskLength);
+                                        _NewImageEventArgs.ML = jpegReader.ReadBytes((int)maskLength);
                                     }
                                     else
                                     {
@@ -179,7 +179,7 @@ namespace go1984Mobile
                             EndFound = true;
                         }
                     }
-                    MemoryUnWiseCoding.Seek(0, SeekOrigin.Begin);
+                    jpegStream.Seek(0, SeekOrigin.Begin);
                 }
             }
         }
@@ -224,8 +224,8 @@ namespace go1984Mobile
                 return false;
             }
             // get bit  position within the byte
-            byte OneBase = (byte)(1 << (x % 8));
-            if ((_NewImageEventArgs.ML[ArrPossition] & OneBase) == 0) {
+            byte bitMask = (byte)(1 << (x % 8));
+            if ((_NewImageEventArgs.ML[ArrPossition] & bitMask) == 0) {
                 return false;
             }
             return true;
