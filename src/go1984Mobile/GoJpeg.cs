@@ -76,9 +76,9 @@ namespace go1984Mobile
                 // Reparses the other frame's bytes, so timestamp, grid and mask are read again
                 // from the image rather than copied; a frame without JpegBytes makes MemoryStream
                 // throw.
-                using (Stream jpegStream = new MemoryStream(Jpeg.JpegBytes))
+                using (MemoryStream jpegStream = new MemoryStream(Jpeg.JpegBytes))
                 {
-                    LoadFromStream((jpegStream as MemoryStream));
+                    LoadFromStream(jpegStream);
                 }
 
         }
