@@ -67,9 +67,9 @@ namespace go1984Mobile
         private void ReadStream()
         {
             // A new SyncID for each opening; RunAck acknowledges the frames under it.
-            lock (r)
+            lock (syncIdRandom)
             {
-                SyncID = r.Next().ToString();
+                SyncID = syncIdRandom.Next().ToString();
             }
 
             WaitingForFirstResponse = true;

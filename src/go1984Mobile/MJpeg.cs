@@ -9,7 +9,7 @@ namespace go1984Mobile
 {
     public partial class MJpeg : IDisposable
     {
-        private static readonly Random r = new Random();
+        private static readonly Random syncIdRandom = new Random();
         public static int InstanceCount = 0;
         public static int NotDisposedCount = 0;
         private Thread _AckThread;
