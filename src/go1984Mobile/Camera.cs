@@ -22,18 +22,18 @@ namespace go1984Mobile
         /// Name and Recording have no fields of their own, so both are read from and written to
         /// this single instance.
         /// </summary>
-        private torlaNia.lwArrowButton.__ButtonIndex __ButtonProperties = new torlaNia.lwArrowButton.__ButtonIndex();
+        private torlaNia.lwArrowButton.__ButtonIndex _nameAndRecording = new torlaNia.lwArrowButton.__ButtonIndex();
         private bool _isPTZ = false;
 
         public string Name
         {
             get
             {
-                return this.__ButtonProperties._name;
+                return this._nameAndRecording._name;
             }
             set
             {
-                this.__ButtonProperties._name = value;
+                this._nameAndRecording._name = value;
             }
         }
         public bool IsPtz
@@ -67,11 +67,11 @@ namespace go1984Mobile
         {
             get
             {
-                return this.__ButtonProperties.__recording;
+                return this._nameAndRecording.__recording;
             }
             set
             {
-                this.__ButtonProperties.__recording = value;
+                this._nameAndRecording.__recording = value;
             }
         }
         public Camera(string Name, WebClient WebClient)
