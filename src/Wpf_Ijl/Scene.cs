@@ -159,7 +159,7 @@ namespace Wpf_Ijl
                 temp = new byte[] { 82, 73, 70, 70 };
                 // This size is a placeholder. It is overwritten once the file is complete by
                 // seeking back to offset 4.
-                temp = LWExtension.Append( temp, (int)1 );
+                temp = LWExtension.Append( temp, 1 );
                 temp = LWExtension.Append( temp, "AVI " );
 
                 //The header list "LIST" .... "hdrl"
