@@ -142,7 +142,7 @@ namespace Wpf_Ijl
             // Size of the recording, used to estimate the data rate
             FileInfo fi = new FileInfo( SceneFilename );
             // The recording's size in bytes, used as the total for the average bytes per frame.
-            uint deltaTime = (uint)fi.Length;
+            uint sceneSize = (uint)fi.Length;
 
             // Get the number of frames
             uint nrFrames = (uint)Count;
@@ -150,17 +150,17 @@ namespace Wpf_Ijl
             BinaryWriter aviStream = null;
             try
             {
-                byte[] temp;
+                byte[] headerBytes;
 
                 //Create an AVI stream file
                 aviStream = new BinaryWriter( File.Open( aviFilename, FileMode.Create ), ASCIIEncoding.UTF8 );
 
                 //RIFF header, the size is patched once the file is complete
-                temp = new byte[] { 82, 73, 70, 70 };
+                headerBytes = new byte[] { 82, 73, 70, 70 };
                 // This size is a placeholder. It is overwritten once the file is complete by
                 // seeking back to offset 4.
-                temp = LWExtension.Append( temp, 1 );
-                temp = LWExtension.Append( temp, "AVI " );
+                headerBytes = LWExtension.Append( headerBytes, 1 );
+                headerBytes = LWExtension.Append( headerBytes, "AVI " );
 
                 //The header list "LIST" .... "hdrl"
                 AVIHeaderChunk header = default( AVIHeaderChunk );
@@ -189,7 +189,7 @@ namespace Wpf_Ijl
                 // Example: a 40000-byte recording of 10 frames at 10 fps gives 4000 bytes per
                 // frame and frameTime 100000, so 1000000 * 4000 / 100000 = 40000 bytes per second.
                 // The division is integer division and truncates.
-                header.mainHeader.dwMaxBytesPerSec = (uint)( 1000000ul * ( deltaTime / nrFrames ) / frameTime );
+                header.mainHeader.dwMaxBytesPerSec = (uint)( 1000000ul * ( sceneSize / nrFrames ) / frameTime );
                 header.mainHeader.dwPaddingGranularity = 0;
                 header.mainHeader.dwFlags = 16;
                 header.mainHeader.dwTotalFrames = nrFrames;			// Total number of frames in the AVI
@@ -277,7 +277,7 @@ namespace Wpf_Ijl
                 header.streamList.format.jpegVSubSampling = 0;
 
                 // Write into the array
-                temp = LWExtension.Append<AVIHeaderChunk>( temp, header );
+                headerBytes = LWExtension.Append<AVIHeaderChunk>( headerBytes, header );
 
                 // The movie list "LIST" .... "movi", the size is patched at the end
                 AVIList movi = default( AVIList );
@@ -293,21 +293,21 @@ namespace Wpf_Ijl
                 movi.type2 = 118;
                 movi.type3 = 105;
 
-                temp = LWExtension.Append<AVIList>( temp, movi );
+                headerBytes = LWExtension.Append<AVIList>( headerBytes, movi );
                 // AVIList ends with its 4-byte size and 4-byte type, so the size field starts 8
-                // bytes before the end. temp is written at file offset 0, so this array offset is
+                // bytes before the end. headerBytes is written at file offset 0, so this array offset is
                 // also the file offset patched later.
-                int moviSizePos = temp.Length - 8;
+                int moviSizePos = headerBytes.Length - 8;
 
                 //Checkpoint before we start writing video data
-                int framestart = temp.Length;
+                int framestart = headerBytes.Length;
 
                 //List to contain the index
                 List<uint> indexOffset = new List<uint>();
                 List<uint> indexLength = new List<uint>();
 
                 // The header block goes out in one write, so the first frame starts at framestart.
-                aviStream.Write( temp );
+                aviStream.Write( headerBytes );
 
                 //Write actual videoframes
                 for ( int i = 0; i < nrFrames; i++ )
