@@ -227,11 +227,11 @@ namespace torlaNia
 
         private void PTZPreset_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            var b = sender as System.Windows.Controls.Button;
+            var presetButton = sender as System.Windows.Controls.Button;
             // The preset number comes from the button caption. A non-numeric caption throws
             // FormatException.
-            int num = Convert.ToInt32(b.Content.ToString());
-            CallPtz(num, 0, 0, 0, 0, 0, 0);
+            int preset = Convert.ToInt32(presetButton.Content.ToString());
+            CallPtz(preset, 0, 0, 0, 0, 0, 0);
         }
 
         private void RecordingMonthCalendar_VisibleMonthChanged(object sender, System.Windows.RoutedEventArgs e)

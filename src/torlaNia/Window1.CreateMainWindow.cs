@@ -30,8 +30,8 @@ namespace torlaNia
         private void createMainWindow(String Viewname)
         {
             Int32 i;
-            Viewlist.View v = null;
-            LWCamControl c;
+            Viewlist.View view = null;
+            LWCamControl tile;
 
             ClearViewCanvasMjpegs();
 
@@ -126,98 +126,98 @@ namespace torlaNia
 
             // Search right View from Views
             Int32 wantedView = Views.FindView(Viewname);
-            v = Views.Views[wantedView];
+            view = Views.Views[wantedView];
             Views.LastactiveView = wantedView;
 
-            Int32 x, y;
-            MJpeg m;
+            Int32 streamWidth, streamHeight;
+            MJpeg stream;
             go1984Mobile.WebClient wc = null;
 
-            for (i = 0; i < v.ViewItems.Count; i++)
+            for (i = 0; i < view.ViewItems.Count; i++)
             {
-                c = new LWCamControl();
+                tile = new LWCamControl();
                 // These are fractions of the canvas size; for example, rWidth 0.5 on an 800 wide
                 // canvas gives 400.
-                c.Width = (v.ViewItems[i].rWidth) * ViewCanvas.ActualWidth;
-                c.Height = (v.ViewItems[i].rHeight) * ViewCanvas.ActualHeight;
-                c.Left = (v.ViewItems[i].rLeft) * ViewCanvas.ActualWidth;
-                c.Top = (v.ViewItems[i].rTop) * ViewCanvas.ActualHeight;
-                c.Hosts = Hosts;
-                c.Is3DImage = false;
+                tile.Width = (view.ViewItems[i].rWidth) * ViewCanvas.ActualWidth;
+                tile.Height = (view.ViewItems[i].rHeight) * ViewCanvas.ActualHeight;
+                tile.Left = (view.ViewItems[i].rLeft) * ViewCanvas.ActualWidth;
+                tile.Top = (view.ViewItems[i].rTop) * ViewCanvas.ActualHeight;
+                tile.Hosts = Hosts;
+                tile.Is3DImage = false;
                 // An item with rWidth zero has only absolute values, on a 1920 x 1600 reference grid.
                 // For example, on a 1000 wide canvas, Width 960 gives 500 and Left 480 gives 250.
-                if (v.ViewItems[i].rWidth == 0.0)     // on resize if both of it are one it is Bug
+                if (view.ViewItems[i].rWidth == 0.0)     // on resize if both of it are one it is Bug
                 {
-                    c.Width = (Int32)(ViewCanvas.ActualWidth) * (v.ViewItems[i].Width) / 1920;
-                    c.Height = (Int32)(ViewCanvas.ActualHeight) * (v.ViewItems[i].Height) / 1600;
-                    c.Left = (Int32)(ViewCanvas.ActualWidth) * (v.ViewItems[i].Left) / 1920;
-                    c.Top = (Int32)(ViewCanvas.ActualHeight) * (v.ViewItems[i].Top) / 1600;
+                    tile.Width = (Int32)(ViewCanvas.ActualWidth) * (view.ViewItems[i].Width) / 1920;
+                    tile.Height = (Int32)(ViewCanvas.ActualHeight) * (view.ViewItems[i].Height) / 1600;
+                    tile.Left = (Int32)(ViewCanvas.ActualWidth) * (view.ViewItems[i].Left) / 1920;
+                    tile.Top = (Int32)(ViewCanvas.ActualHeight) * (view.ViewItems[i].Top) / 1600;
                 }
-                c.Stretchmode = (Stretch)(v.ViewItems[i].Stretchmode);
-                if (c.Stretchmode == Stretch.None) c.Stretchmode = Stretch.Fill;    // if Stretchmode is None Errors!
+                tile.Stretchmode = (Stretch)(view.ViewItems[i].Stretchmode);
+                if (tile.Stretchmode == Stretch.None) tile.Stretchmode = Stretch.Fill;    // if Stretchmode is None Errors!
 
-                if (v.ViewItems[i].Itemtype == Viewlist.Itemtypes.CameraMain) c.IsMainCamera = true;  // Select one camera to show big 3D picture
+                if (view.ViewItems[i].Itemtype == Viewlist.Itemtypes.CameraMain) tile.IsMainCamera = true;  // Select one camera to show big 3D picture
 
-                c.ShowBorder = true;
-                c.Visibility = Visibility.Visible;
+                tile.ShowBorder = true;
+                tile.Visibility = Visibility.Visible;
                 try
                 {
-                    m = null;
-                    Int32 hostindiex = Hosts.FindHostbyDomain(v.ViewItems[i].Domain);
-                    wc = Hosts.Hosts[hostindiex].Wc;
+                    stream = null;
+                    Int32 hostIndex = Hosts.FindHostbyDomain(view.ViewItems[i].Domain);
+                    wc = Hosts.Hosts[hostIndex].Wc;
                     Int32 maxquality;
-                    maxquality = Hosts.Hosts[hostindiex].LiveQuality;
-                    c.wc = wc;
+                    maxquality = Hosts.Hosts[hostIndex].LiveQuality;
+                    tile.wc = wc;
                     // Only the smaller side of the image is requested and the other is passed as
                     // 0: the height when it is below the width, otherwise the width.
-                    x = (Int32)(c.Cam2DImage.ActualWidth);
-                    y = 0;
-                    if (c.Cam2DImage.ActualHeight < c.Cam2DImage.ActualWidth)
+                    streamWidth = (Int32)(tile.Cam2DImage.ActualWidth);
+                    streamHeight = 0;
+                    if (tile.Cam2DImage.ActualHeight < tile.Cam2DImage.ActualWidth)
                     {
-                        x = 0;
-                        y = (Int32)(c.Cam2DImage.ActualHeight);
+                        streamWidth = 0;
+                        streamHeight = (Int32)(tile.Cam2DImage.ActualHeight);
                     }
                     // Hosts at full live quality use QualityThreshold; all other hosts use
                     // QPictureThreshold.
                     if (maxquality == 100)
-                        m = new MJpeg(wc, wc.FindCamera(v.ViewItems[i].Camera), x, y, maxquality, Consts.QualityThreshold, 0, false, ACKCount, ACKTimeOut, 100);
+                        stream = new MJpeg(wc, wc.FindCamera(view.ViewItems[i].Camera), streamWidth, streamHeight, maxquality, Consts.QualityThreshold, 0, false, ACKCount, ACKTimeOut, 100);
                     else
                     {
-                        m = new MJpeg(wc, wc.FindCamera(v.ViewItems[i].Camera), x, y, maxquality, Consts.QPictureThreshold, 0, false, ACKCount, ACKTimeOut, 100);
+                        stream = new MJpeg(wc, wc.FindCamera(view.ViewItems[i].Camera), streamWidth, streamHeight, maxquality, Consts.QPictureThreshold, 0, false, ACKCount, ACKTimeOut, 100);
                     }
-                    c.Mjpeg = m;
-                    if (wc.FindCamera(v.ViewItems[i].Camera).IsPtz) c.Cursor = MouseCtrl;
+                    tile.Mjpeg = stream;
+                    if (wc.FindCamera(view.ViewItems[i].Camera).IsPtz) tile.Cursor = MouseCtrl;
                 }
                 catch
                 {
                     // Any failure while resolving the host, the camera or the stream marks only
                     // this tile, and the rest of the layout is still built.
-                    c.NoViewViewBox.Visibility = Visibility.Visible;                // give error message
+                    tile.NoViewViewBox.Visibility = Visibility.Visible;                // give error message
                 }
 
                 // Only the tile whose camera name matches the active camera keeps its border.
                 if (ActiveCamera != null)
                 {
-                    if (v.ViewItems[i].Camera == ActiveCamera.Name) c.ShowBorder = true;
-                    else c.ShowBorder = false;
+                    if (view.ViewItems[i].Camera == ActiveCamera.Name) tile.ShowBorder = true;
+                    else tile.ShowBorder = false;
                 }
                 else
                 {
-                    c.ShowBorder = false;
+                    tile.ShowBorder = false;
                 }
-                c.Animate = false;
-                c.Click += View_Click;
-                c.Wheel += View_Wheel;
-                c.Delete += Delete_Cam;
-                c.LayoutChanged += View_LayoutChanged;
-                c.NewImage += Cam_NewImage;
-                c.CameraError += Cam_CameraError;
-                c.MainCamera += c_MainCamera;
-                ViewCanvas.Children.Add(c);
+                tile.Animate = false;
+                tile.Click += View_Click;
+                tile.Wheel += View_Wheel;
+                tile.Delete += Delete_Cam;
+                tile.LayoutChanged += View_LayoutChanged;
+                tile.NewImage += Cam_NewImage;
+                tile.CameraError += Cam_CameraError;
+                tile.MainCamera += c_MainCamera;
+                ViewCanvas.Children.Add(tile);
             }
 
 
-            if (v.Bg_image != null) Load_Bg_image(v.Bg_image);                      // Fit Viewbox size to ImageCanvas with the Bg_image
+            if (view.Bg_image != null) Load_Bg_image(view.Bg_image);                      // Fit Viewbox size to ImageCanvas with the Bg_image
             setButtons();
 
             ViewCanvas.Tag = Views.FindView(Viewname);                               // For LayoutChanged event from Clbuttonbackground_click
@@ -228,16 +228,16 @@ namespace torlaNia
         void c_MainCamera(object sender, LWCamControl.MainCameraEventArgs e)
         {
             Int32 i;
-            LWCamControl c;
+            LWCamControl camControl;
 
             // Exactly one camera control ends up as main: the sender. Children that are not camera
             // controls are skipped.
             for (i = 0; i < ViewCanvas.Children.Count; i++)
                 if ((ViewCanvas.Children[i] as LWCamControl) != null)
                 {
-                    c = (ViewCanvas.Children[i] as LWCamControl);
-                    if (c != sender) c.IsMainCamera = false;                                  // take away old main camera
-                    else c.IsMainCamera = true;
+                    camControl = (ViewCanvas.Children[i] as LWCamControl);
+                    if (camControl != sender) camControl.IsMainCamera = false;                                  // take away old main camera
+                    else camControl.IsMainCamera = true;
                 }
 
             enableSaveViewButton();

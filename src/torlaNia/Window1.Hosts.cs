@@ -183,10 +183,10 @@ namespace torlaNia
             hs.Top = this.Top + ((this.LayoutRoot.RowDefinitions[0].ActualHeight + this.LayoutRoot.RowDefinitions[1].ActualHeight) - hs.Height) / 2;
             // The storyboard is started as controllable so it can be removed once the modal dialog
             // closes.
-            Storyboard s = (Storyboard)Window.FindResource("DialogFadeInOut_Storyboard");
-            s.Begin(Window, true);
+            Storyboard dialogFade = (Storyboard)Window.FindResource("DialogFadeInOut_Storyboard");
+            dialogFade.Begin(Window, true);
             hs.ShowDialog();
-            s.Remove(Window);
+            dialogFade.Remove(Window);
             return (bool)hs.GetValue(HostSettings.RequireReconnectProperty);
         }
 
@@ -199,10 +199,10 @@ namespace torlaNia
             {
                 if ((e.OriginalSource as System.Windows.Shapes.Path).Name == "EditPath" && EditHost(item.Guid, true))
                 {
-                    Hostlist.Host h = Hosts.Hosts[Hosts.FindHostbyGuid(item.Guid)];
+                    Hostlist.Host host = Hosts.Hosts[Hosts.FindHostbyGuid(item.Guid)];
 
                     // update item
-                    item.Content = h.Name;
+                    item.Content = host.Name;
                     SaveHostsListView();
                     // Clears the connected status, since the edited host may now point to another
                     // server.
@@ -210,23 +210,23 @@ namespace torlaNia
 
                     if (ConnectButton.IsOn)
                     {
-                        h.Wc.Disconnect();
-                        h.Wc.ConnectedEvent -= _ConnectedEventHandler;
-                        h.Wc.ConnectionStateEvent -= _ConnectionStateEvent;
-                        h.Wc.DisconnectedEvent -= _DisconnectedEvent;
-                        h.Wc.ErrorStateEvent -= _ErrorStateEvent;
-                        h.Wc.ConnectedEvent += _ConnectedEventHandler;
-                        h.Wc.ConnectionStateEvent += _ConnectionStateEvent;
-                        h.Wc.DisconnectedEvent += _DisconnectedEvent;
-                        h.Wc.ErrorStateEvent += _ErrorStateEvent;
+                        host.Wc.Disconnect();
+                        host.Wc.ConnectedEvent -= _ConnectedEventHandler;
+                        host.Wc.ConnectionStateEvent -= _ConnectionStateEvent;
+                        host.Wc.DisconnectedEvent -= _DisconnectedEvent;
+                        host.Wc.ErrorStateEvent -= _ErrorStateEvent;
+                        host.Wc.ConnectedEvent += _ConnectedEventHandler;
+                        host.Wc.ConnectionStateEvent += _ConnectionStateEvent;
+                        host.Wc.DisconnectedEvent += _DisconnectedEvent;
+                        host.Wc.ErrorStateEvent += _ErrorStateEvent;
                         // Copies the edited settings into the existing client before it connects
                         // again.
-                        h.Wc.Host = h.Domain;
-                        h.Wc.Port = h.Port;
-                        h.Wc.Username = h.Username;
-                        h.Wc.Password = h.PasswordClear;
-                        h.Wc.isSSL = h.isSSL;
-                        h.Wc.Connect();
+                        host.Wc.Host = host.Domain;
+                        host.Wc.Port = host.Port;
+                        host.Wc.Username = host.Username;
+                        host.Wc.Password = host.PasswordClear;
+                        host.Wc.isSSL = host.isSSL;
+                        host.Wc.Connect();
                         UpdateCameraListView();
                         
                         UpdateIOListView();

@@ -22,13 +22,13 @@ namespace torlaNia {
         /// Exact, case-sensitive match. An empty view list gives false.
         /// </summary>
         private bool ViewNameExists(string sView) {
-            bool res = false;
+            bool exists = false;
             for (int i = 0; i < Views.Views.Count; i++)
                 if (Views.Views[i].Name == sView) {
-                    res = true;
+                    exists = true;
                     break;
                 }
-            return res;
+            return exists;
         }
 
         private void ViewItem_Rename(object sender, RoutedEventArgs e) {

@@ -297,10 +297,10 @@ namespace torlaNia
 
             // The request carries the state the I/O is switched to, the opposite of the one the
             // item shows: "1" for on, "0" for off.
-            string IO = IOItem.IOStatus ? "0" : "1";
+            string newState = IOItem.IOStatus ? "0" : "1";
 
             go1984Mobile.WebClient Wc = Hosts.Hosts[Hosts.FindHostbyGuid(IOItem.Guid)].Wc;
-            Wc.Get(go1984Mobile.Camera.LOCAL_GET_IO + "name=" + IOItem.Content + "&state=" + IO);
+            Wc.Get(go1984Mobile.Camera.LOCAL_GET_IO + "name=" + IOItem.Content + "&state=" + newState);
         }
 
         private void UpdateCameraListView()

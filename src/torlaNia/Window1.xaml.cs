@@ -197,11 +197,11 @@ namespace torlaNia
 
 			// open a splash windows when program starts
 			this.sp.Show();
-			Storyboard splash = (Storyboard)this.sp.FindResource(Log.V8("<hW^[HUSLSM", 13));
+			Storyboard splashStoryboard = (Storyboard)this.sp.FindResource(Log.V8("<hW^[HUSLSM", 13));
 			// Completed is subscribed before Begin, so the fade cannot finish unobserved. The main
 			// window is shown from that handler.
-			splash.Completed += new EventHandler(this.SplashFadeIn_Completed);
-			splash.Begin(this.sp);
+			splashStoryboard.Completed += new EventHandler(this.SplashFadeIn_Completed);
+			splashStoryboard.Begin(this.sp);
 
 			this.goBackTo = new LastAvtiveMode();
 
@@ -405,7 +405,7 @@ namespace torlaNia
 		{
 			int retry = 0;
 			int act_view = 0;
-			int i = -1;
+			int found_view = -1;
 			int next_view;
 
 			// only if view mode is active
@@ -419,7 +419,7 @@ namespace torlaNia
 			// The search walks forward from the selected view, wrapping to index 0 once the index
 			// reaches Count - 1. Each wrap counts as a retry, and two wraps without a view whose
 			// Timer is nonzero end the tick, so the loop cannot spin forever.
-			while (i == -1)
+			while (found_view == -1)
 			{
 				// increment view
 				next_view++;
@@ -435,19 +435,19 @@ namespace torlaNia
 				if (this.Views.Views[next_view].Timer != 0)
 				{
 					// found a view
-					i = next_view;
+					found_view = next_view;
 
 					#region switch to new view, if found
 					// The view is rebuilt only when the found view differs from the current one.
 					// If the current view is the only one with a timer, only the interval is
 					// re-armed. Timer is in seconds, so a value of 30 switches again after 30 s.
-					if (i != act_view)
+					if (found_view != act_view)
 					{
 						// create the main window
-						this.createMainWindow(this.Views.Views[i].Name);
+						this.createMainWindow(this.Views.Views[found_view].Name);
 
 						// mark the current view
-						((ListViewItem)ViewsListView.Items[i]).IsSelected = true;
+						((ListViewItem)ViewsListView.Items[found_view]).IsSelected = true;
 					}
 					#endregion
 
@@ -547,14 +547,14 @@ namespace torlaNia
 			try
 			{
 				// save hosts via xml
-				var x = new XmlSerializer(typeof(Hostlist));
+				var serializer = new XmlSerializer(typeof(Hostlist));
 				// StreamWriter creates the file or overwrites an existing one, so each save
 				// replaces the whole host list.
 				using (var writer =
 					new StreamWriter(
 						this.AppDataPath + Log.V8("t_[WKJ_VXLTU]U", 30)))
 				{
-					x.Serialize(writer, this.Hosts);
+					serializer.Serialize(writer, this.Hosts);
 					writer.Close();
 				}
 			}

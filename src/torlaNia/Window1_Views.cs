@@ -42,15 +42,15 @@ namespace torlaNia
                             Views.Views[v].Bg_image = ExePath + "/" + Properties.Resources.Backgrounds;
 
                         // Create new ListViewItem to present a view
-                        lwListViewItem NewPopupItem = new lwListViewItem();
-                        NewPopupItem.Rename += new RoutedEventHandler(ViewItem_Rename);
-                        NewPopupItem.Style = (System.Windows.Style)FindResource("ActionButtonStyle");
-                        NewPopupItem.Template = (System.Windows.Controls.ControlTemplate)FindResource("ViewListViewItemTemplate");
-                        NewPopupItem.Content = Views.Views[v].Name;
-                        NewPopupItem.AutoUpdate = Views.Views[v].Timer;
-                        NewPopupItem.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(ViewItem_PreviewMouseLeftButtonDown);
-                        NewPopupItem.IntervalChanged += new RoutedEventHandler(ViewItem_IntervalChanged);
-                        ViewsListView.Items.Add(NewPopupItem);
+                        lwListViewItem ViewItem = new lwListViewItem();
+                        ViewItem.Rename += new RoutedEventHandler(ViewItem_Rename);
+                        ViewItem.Style = (System.Windows.Style)FindResource("ActionButtonStyle");
+                        ViewItem.Template = (System.Windows.Controls.ControlTemplate)FindResource("ViewListViewItemTemplate");
+                        ViewItem.Content = Views.Views[v].Name;
+                        ViewItem.AutoUpdate = Views.Views[v].Timer;
+                        ViewItem.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(ViewItem_PreviewMouseLeftButtonDown);
+                        ViewItem.IntervalChanged += new RoutedEventHandler(ViewItem_IntervalChanged);
+                        ViewsListView.Items.Add(ViewItem);
                     }
                     // Add the "New View" item for the last
                     lwListViewItem AddNewPopupItem = new lwListViewItem();
@@ -165,14 +165,14 @@ namespace torlaNia
             Mode = ApplicationMode.View;
             createMainWindow(newname);
 
-            double[,] views = null;
-            // Any content other than "2" to "7" leaves views null. The view is then saved without
+            double[,] tiles = null;
+            // Any content other than "2" to "7" leaves tiles null. The view is then saved without
             // any cameras.
             string layout = (sender as System.Windows.Controls.ListBoxItem).Content as string;
             switch (layout)
             {
                 case "2": // 4 Display 
-                    views = new double[,]{
+                    tiles = new double[,]{
                 {0, 0, 0.5, 0.5},               // {x, y, dx, dy}
                 {0.5, 0, 0.5, 0.5},     
                 {0, 0.5, 0.5, 0.5},     
@@ -181,7 +181,7 @@ namespace torlaNia
                 case "3": // 5+1 Display        
                     // Thirds are written as 0.6666 and 0.3333, so the right and bottom tiles end
                     // at 0.9999 instead of the full edge.
-                    views = new double[,]{
+                    tiles = new double[,]{
                 {0, 0, 0.6666, 0.6666},               // {x, y, dx, dy}
                 {0.6666, 0, 0.3333, 0.3333},     
                 {0.6666, 0.3333, 0.3333, 0.3333},     
@@ -190,7 +190,7 @@ namespace torlaNia
                 {0.6666, 0.6666, 0.3333, 0.3333}};     
                     break;
                 case "4": // 9 Display
-                    views = new double[,]{
+                    tiles = new double[,]{
                 {0, 0, 0.3333, 0.3333},               // {x, y, dx, dy}
                 {0.3333, 0, 0.3333, 0.3333},    
                 {0.6666, 0, 0.3333, 0.3333},    
@@ -202,7 +202,7 @@ namespace torlaNia
                 {0.6666, 0.6666, 0.3333, 0.3333}}; 
                     break;
                 case "5": // 16 Display
-                    views = new double[,]{ 
+                    tiles = new double[,]{ 
                 {0, 0, 0.25, 0.25},               // {x, y, dx, dy}
                 {0.25, 0, 0.25, 0.25},    
                 {0.5, 0, 0.25, 0.25},    
@@ -221,7 +221,7 @@ namespace torlaNia
                 {0.75, 0.75, 0.25, 0.25}}; 
                     break;
                 case "6": // 25 Display
-                    views = new double[,]{ 
+                    tiles = new double[,]{ 
                 {0, 0, 0.2, 0.2},               // {x, y, dx, dy}
                 {0.2, 0, 0.2, 0.2},    
                 {0.4, 0, 0.2, 0.2},    
@@ -251,7 +251,7 @@ namespace torlaNia
                 case "7": // 12+1 Display
                     // The tile at {0.25, 0.25, 0.5, 0.5} spans the four middle cells, so 12 small
                     // tiles surround one large tile.
-                    views = new double[,]{ 
+                    tiles = new double[,]{ 
                 {0, 0, 0.25, 0.25},               // {x, y, dx, dy}
                 {0.25, 0, 0.25, 0.25},    
                 {0.5, 0, 0.25, 0.25},    
@@ -271,14 +271,14 @@ namespace torlaNia
             // becomes a 400 x 300 tile at Left 400, Top 0.
             double width = ViewCanvas.ActualWidth - 10;
             double height = ViewCanvas.ActualHeight - 10;
-            if (views != null)
+            if (tiles != null)
             {
                 // Length counts every element of the array, so dividing by 4 gives the number of
                 // rows. The 9-display array has 36 elements, which gives 9 tiles.
-                for (int n = 0; n < views.Length / 4; n++)
+                for (int n = 0; n < tiles.Length / 4; n++)
                 {
                     // Add Cameras to View
-                    AddCameraToView(width * views[n, 2], height * views[n, 3], width * views[n, 0], height * views[n, 1], n);
+                    AddCameraToView(width * tiles[n, 2], height * tiles[n, 3], width * tiles[n, 0], height * tiles[n, 1], n);
                 }
             }
             SaveViews();
@@ -289,17 +289,17 @@ namespace torlaNia
 
         private void AddCameraToView(double width, double height, double x, double y, int nr)
         {
-            LWCamControl Cam = new LWCamControl();
+            LWCamControl tile = new LWCamControl();
             // The live quality comes from the host entry whose domain matches the active
             // connection's host.
-            int q = (Hosts.Hosts[Hosts.FindHostbyDomain(GetActiveWC().Host)]).LiveQuality;
-            Cam.Width = width;
-            Cam.Height = height;
-            Cam.Left = x;
-            Cam.Top = y;
-            Cam.Is3DImage = false;
-            Cam.wc = GetActiveWC();
-            Cam.Visibility = Visibility.Visible;
+            int liveQuality = (Hosts.Hosts[Hosts.FindHostbyDomain(GetActiveWC().Host)]).LiveQuality;
+            tile.Width = width;
+            tile.Height = height;
+            tile.Left = x;
+            tile.Top = y;
+            tile.Is3DImage = false;
+            tile.wc = GetActiveWC();
+            tile.Visibility = Visibility.Visible;
             
             // start stream for camera
             if (GetActiveWC().CameraList.Count > 0)
@@ -310,31 +310,31 @@ namespace torlaNia
                 MJpeg newStream;
                 // A quality of exactly 100 selects the TransmitterPaused resource. Every other
                 // value uses TransmitterCompatibleQuality.
-                if (q == 100)
+                if (liveQuality == 100)
                 {
                     newStream = new MJpeg(GetActiveWC(), GetActiveWC().CameraList[nr],
-                        (int)Cam.Width, 0, q, Properties.Resources.TransmitterPaused, 0, false, ACKCount, ACKTimeOut, 100);
+                        (int)tile.Width, 0, liveQuality, Properties.Resources.TransmitterPaused, 0, false, ACKCount, ACKTimeOut, 100);
 
                 }
                 else
                 {
                     newStream = new MJpeg(GetActiveWC(), GetActiveWC().CameraList[nr],
-                        (int)Cam.Width, 0, q, Properties.Resources.TransmitterCompatibleQuality, 0, false, ACKCount, ACKTimeOut, 100);
+                        (int)tile.Width, 0, liveQuality, Properties.Resources.TransmitterCompatibleQuality, 0, false, ACKCount, ACKTimeOut, 100);
                 
                 }
-                Cam.Mjpeg = newStream;
+                tile.Mjpeg = newStream;
             }
 
-            Cam.Animate = false;
-            Cam.IsModified = true;
-            Cam.Hosts = this.Hosts;
-            Cam.Delete += new LWCamControl.DeleteEventHandler(Delete_Cam);
-            Cam.Click += new LWCamControl.ClickEventHandler(View_Click);
-            Cam.NewImage += new LWCamControl.NewImageEventHandler(Cam_NewImage);
-            Cam.CameraError += new LWCamControl.CameraErrorEventHandler(Cam_CameraError);
-            Cam.LayoutChanged += new LWCamControl.LayoutChangedEventHandler(View_LayoutChanged);
+            tile.Animate = false;
+            tile.IsModified = true;
+            tile.Hosts = this.Hosts;
+            tile.Delete += new LWCamControl.DeleteEventHandler(Delete_Cam);
+            tile.Click += new LWCamControl.ClickEventHandler(View_Click);
+            tile.NewImage += new LWCamControl.NewImageEventHandler(Cam_NewImage);
+            tile.CameraError += new LWCamControl.CameraErrorEventHandler(Cam_CameraError);
+            tile.LayoutChanged += new LWCamControl.LayoutChangedEventHandler(View_LayoutChanged);
             // The tile is added to the canvas only after all of its handlers are attached.
-            ViewCanvas.Children.Add(Cam);
+            ViewCanvas.Children.Add(tile);
         }
     }
 
