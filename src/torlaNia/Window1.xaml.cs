@@ -368,9 +368,7 @@ namespace torlaNia
 		// event handler for current wall time
 		private void ShowDateTimeTimer_Tick(System.Object sender, System.EventArgs e)
 		{
-			string text = DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToLongTimeString();
-
-			DateStatusBarItem.Content = text;
+			DateStatusBarItem.Content = DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToLongTimeString();
 		}
 
 		// event handler for updateing iolist
