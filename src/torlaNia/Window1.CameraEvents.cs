@@ -93,7 +93,7 @@ namespace torlaNia
                                 Mode = ApplicationMode.Camera;
                                 this.SetLayout();
                                 createMainWindow(null);
-                                SwichToCam(goBackTo.Parameter, (String)null);
+                                SwichToCam(goBackTo.Parameter, null);
                             }
                     }
         }
@@ -113,7 +113,7 @@ namespace torlaNia
                 disableSaveViewButton();
                 Mode = ApplicationMode.Camera;
                 createMainWindow(null);
-                SwichToCam(cam.wc, e.Cam, (String)null);
+                SwichToCam(cam.wc, e.Cam, null);
                 SetLayout();
                 return;
             }
@@ -124,8 +124,8 @@ namespace torlaNia
                 // Switch the active camera only when a different one was clicked.
                 if (!ActiveCamera.Name.Equals(cam.Mjpeg.Camera.Name))
                 {
-                    this.SwichToCam(cam.wc, cam.Mjpeg.Camera.Name, (String)null);
-                    ((ScrollViewer)ThumbScrollViewer).ScrollToBottom();
+                    this.SwichToCam(cam.wc, cam.Mjpeg.Camera.Name, null);
+                    ThumbScrollViewer.ScrollToBottom();
                     this.SetLayout();
                 }
                 if (cam.IsMainCamera)
@@ -190,15 +190,15 @@ namespace torlaNia
             Storyboard sb;
             DoubleAnimationUsingKeyFrames DAUKfs;
             if (ViewCanvas != null)
-                while ((i < ((Panel)ViewCanvas).Children.Count))
+                while ((i < ViewCanvas.Children.Count))
                 {
                     if (ViewCanvas.Children[i] is LWCamControl)
-                        ((LWCamControl)((Panel)ViewCanvas).Children[i]).ShowRedBorder = false;
+                        ((LWCamControl)ViewCanvas.Children[i]).ShowRedBorder = false;
                     if (Settings.Default.MotionMode) //Jspcial Camaera Feature Begin
                     {
                         LWCamControl cam = (LWCamControl)ViewCanvas.Children[i];
-                        if (((FrameworkElement)cam).Opacity == 1.0F)
-                            if (!((FrameworkElement)cam).IsMouseOver)
+                        if (cam.Opacity == 1.0F)
+                            if (!cam.IsMouseOver)
                             {
                                 sb = (Storyboard)cam.FindResource("redFade");
                                 DAUKfs = sb.Children.ElementAt(0) as DoubleAnimationUsingKeyFrames;

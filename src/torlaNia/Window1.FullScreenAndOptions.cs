@@ -22,8 +22,8 @@ namespace torlaNia
             Window.WindowStyle = WindowStyle.None;
             // Fixed pixel sizes leave 160 px of screen width and 220 px of height for the other
             // cells, e.g. 1920 x 1080 gives 1760 x 860.
-            LayoutRoot.ColumnDefinitions[0].Width = new GridLength(WpfScreen.GetScreenFrom((Window)Window).DeviceBounds.Width - 160);
-            LayoutRoot.RowDefinitions[0].Height   = new GridLength(WpfScreen.GetScreenFrom((Window)Window).DeviceBounds.Height - 220);
+            LayoutRoot.ColumnDefinitions[0].Width = new GridLength(WpfScreen.GetScreenFrom(Window).DeviceBounds.Width - 160);
+            LayoutRoot.RowDefinitions[0].Height   = new GridLength(WpfScreen.GetScreenFrom(Window).DeviceBounds.Height - 220);
             Window.WindowState = WindowState.Maximized;
 
             Settings.Default.WindowState   = WindowState.Maximized;

@@ -262,7 +262,7 @@ namespace torlaNia
             RecordingPreviouslwArrowButton.IsEnabled = false;
             RecordingNextlwArrowButton.IsEnabled = false;
             Zap.CurrentItemIndex = 0;
-            ((System.Windows.UIElement)Zap).InvalidateVisual();
+            Zap.InvalidateVisual();
         }
 
         private void RecordingNextlwArrowButton_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
