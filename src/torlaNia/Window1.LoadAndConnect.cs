@@ -141,8 +141,8 @@ namespace torlaNia
                     ].ThumbsQuality;
 
                 ti.Margin = new Thickness(4, 4, 4, 4);
-                ti.Width = 200;
-                ti.Height = 132;
+                ti.Width = ThumbWidth;
+                ti.Height = ThumbHeight;
 
                 ti.Camname = this.ActiveCamera.Name;
                 ti.Recordday = recordday;

@@ -93,8 +93,8 @@ namespace torlaNia
 
 				currenThumb.Margin = new Thickness(5, 0, 5, 0);
 
-				currenThumb.Width = 200;
-				currenThumb.Height = 132;
+				currenThumb.Width = ThumbWidth;
+				currenThumb.Height = ThumbHeight;
         
 				currenThumb.Maingrid = this.LayoutRoot;
 				currenThumb.ThumbScrollViewer = this.ThumbScrollViewer;
