@@ -90,18 +90,14 @@ namespace torlaNia
                 return;
             }
 
-            Size s = p.RenderSize;
-
             // Whole thumbnail columns that fit in the panel. For example, a width of 820 with
             // margins of 10 gives (820 - 20) / 204 = 3 columns.
-            int quotx = (int)(s.Width - p.Margin.Left - p.Margin.Right) / 204;
+            int quotx = (int)(p.RenderSize.Width - p.Margin.Left - p.Margin.Right) / 204;
 
-
-            Size s1 = p.RenderSize;
 
             // Whole thumbnail rows that fit. For example, a height of 430 with both margins at 10
             // gives 410 / 136 = 3 rows, so max is 9.
-            int quoty = (int)(s1.Height - p.Margin.Top - p.Margin.Bottom) / 136;
+            int quoty = (int)(p.RenderSize.Height - p.Margin.Top - p.Margin.Bottom) / 136;
 
             // A panel smaller than one cell gives max 0. The loop then adds nothing and Next is
             // disabled.

@@ -83,21 +83,20 @@ namespace torlaNia
                             lViewItem.Height = (int)lCam.Resizer.Height;
                             lViewItem.Stretchmode = (int)lCam.Stretchmode;
 
-                            Viewlist.ViewItem lv = lViewItem;
                             if (lCam.IsMainCamera)
-                                lv.Itemtype = Viewlist.Itemtypes.CameraMain;
+                                lViewItem.Itemtype = Viewlist.Itemtypes.CameraMain;
                             else
-                                lv.Itemtype = Viewlist.Itemtypes.Camera;
+                                lViewItem.Itemtype = Viewlist.Itemtypes.Camera;
 
                             // Relative values let the layout scale with the canvas: a camera 240
                             // high on a 480 high canvas gives rHeight 0.5.
-                            lv.rHeight = lv.Height / ViewCanvas.Height;
-                            lv.rLeft = lv.Left / ViewCanvas.Width;
-                            lv.rTop = lv.Top / ViewCanvas.Height;
-                            lv.rWidth = lv.Width / ViewCanvas.Width;
+                            lViewItem.rHeight = lViewItem.Height / ViewCanvas.Height;
+                            lViewItem.rLeft = lViewItem.Left / ViewCanvas.Width;
+                            lViewItem.rTop = lViewItem.Top / ViewCanvas.Height;
+                            lViewItem.rWidth = lViewItem.Width / ViewCanvas.Width;
                             
-                            lv.Domain = lCam.wc.Host;
-                            lView.ViewItems.Add(lv);
+                            lViewItem.Domain = lCam.wc.Host;
+                            lView.ViewItems.Add(lViewItem);
                         }
                     }
 

@@ -146,10 +146,9 @@ namespace torlaNia
 
         void ZoomSlider_ValueChanged(object sender, RoutedEventArgs e)
         {
-            int z = (int)ZoomSlider.Value;
             // The slider value is truncated to an int. At 0, CallPtz adds no zoom parameter, so a
             // zero zoom position never reaches the server.
-            CallPtz(0, 0, 0, z, 0, 0, 0);
+            CallPtz(0, 0, 0, (int)ZoomSlider.Value, 0, 0, 0);
         }
         void RecordingButton_Click(object sender, RoutedEventArgs e)
         {
