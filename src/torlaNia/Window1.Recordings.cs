@@ -213,11 +213,11 @@ namespace torlaNia
 
             // Outside recording mode the last entry's scenes are requested.
             string year = ActiveCamera.Recording.DayList[ActiveCamera.Recording.DayList.Count - 1].Day.Substring(0, 4);
-            string day = ActiveCamera.Recording.DayList[ActiveCamera.Recording.DayList.Count - 1].Day.Substring(4, 2);
+            string month = ActiveCamera.Recording.DayList[ActiveCamera.Recording.DayList.Count - 1].Day.Substring(4, 2);
             // Characters 4–5 go into DateTime's month parameter and 6–7 into its day parameter, so
-            // a Day of "20240315" gives 15 March 2024 despite the variable names.
-            string month = ActiveCamera.Recording.DayList[ActiveCamera.Recording.DayList.Count - 1].Day.Substring(6, 2);
-            DateTime dt = new DateTime(Convert.ToInt32(year), Convert.ToInt32(day), Convert.ToInt32(month), 0, 0, 0, 0);			// last day in list
+            // a Day of "20240315" gives 15 March 2024.
+            string day = ActiveCamera.Recording.DayList[ActiveCamera.Recording.DayList.Count - 1].Day.Substring(6, 2);
+            DateTime dt = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day), 0, 0, 0, 0);			// last day in list
 
             Dispatcher.Invoke(DispatcherPriority.SystemIdle, new del_RefreshCalendar(RefreshCalendar));
 
@@ -235,10 +235,10 @@ namespace torlaNia
             for (int i = 0; i < ActiveCamera.Recording.DayList.Count; i++)
             {
                 string year = ActiveCamera.Recording.DayList[i].Day.Substring(0, 4);
-                string day = ActiveCamera.Recording.DayList[i].Day.Substring(4, 2);
-                string month = ActiveCamera.Recording.DayList[i].Day.Substring(6, 2);
+                string month = ActiveCamera.Recording.DayList[i].Day.Substring(4, 2);
+                string day = ActiveCamera.Recording.DayList[i].Day.Substring(6, 2);
 
-                DateTime d = new DateTime(Convert.ToInt32(year), Convert.ToInt32(day), Convert.ToInt32(month), 0, 0, 0, 0);
+                DateTime d = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day), 0, 0, 0, 0);
 
                 MonthCalendarItem container = RecordingMonthCalendar.GetContainerFromDate(d);
                 // Days outside the visible month have no container and are skipped.
