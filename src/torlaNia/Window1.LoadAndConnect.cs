@@ -92,16 +92,16 @@ namespace torlaNia
 
             // Whole thumbnail columns that fit in the panel. For example, a width of 820 with
             // margins of 10 gives (820 - 20) / 204 = 3 columns.
-            int quotx = (int)(p.RenderSize.Width - p.Margin.Left - p.Margin.Right) / 204;
+            int columns = (int)(p.RenderSize.Width - p.Margin.Left - p.Margin.Right) / 204;
 
 
             // Whole thumbnail rows that fit. For example, a height of 430 with both margins at 10
             // gives 410 / 136 = 3 rows, so max is 9.
-            int quoty = (int)(p.RenderSize.Height - p.Margin.Top - p.Margin.Bottom) / 136;
+            int rows = (int)(p.RenderSize.Height - p.Margin.Top - p.Margin.Bottom) / 136;
 
             // A panel smaller than one cell gives max 0. The loop then adds nothing and Next is
             // disabled.
-            int max = quotx * quoty;
+            int max = columns * rows;
 
             // Index of the first scene on this page. For example, page 2 with max 9 starts at
             // scene 18 and shows scenes 18 to 26.

@@ -120,7 +120,7 @@ namespace torlaNia
                     quality = Hosts.Hosts[Hosts.FindHostbyDomain(ActiveCamera.Recording.WebClient.Host)].LiveQuality;
                 }
 
-                MJpeg m = null;
+                MJpeg mjpeg = null;
                 double SizeX = Cam.Width;
                 double SizeY = 0;
 
@@ -134,16 +134,16 @@ namespace torlaNia
 
                 if (quality < 100)
                 {
-                    m = new go1984Mobile.MJpeg(wc, ActiveCamera, (int)SizeX, (int)SizeY, quality, sceneFilename, 0, false, ACKCount, ACKTimeOut, Cam.RecordingControl.PlaySpeed);
+                    mjpeg = new go1984Mobile.MJpeg(wc, ActiveCamera, (int)SizeX, (int)SizeY, quality, sceneFilename, 0, false, ACKCount, ACKTimeOut, Cam.RecordingControl.PlaySpeed);
                 }
                 else
                 {
-                    m = new go1984Mobile.MJpeg(wc, ActiveCamera, (int)SizeX, (int)SizeY, quality, sceneFilename, 0, false, ACKCount, ACKTimeOut, Cam.RecordingControl.PlaySpeed);
+                    mjpeg = new go1984Mobile.MJpeg(wc, ActiveCamera, (int)SizeX, (int)SizeY, quality, sceneFilename, 0, false, ACKCount, ACKTimeOut, Cam.RecordingControl.PlaySpeed);
                 }
 
                 Cam.Animate = false;
                 Cam.wc = wc;
-                Cam.Mjpeg = m;
+                Cam.Mjpeg = mjpeg;
 
                 // Removing the storyboard from Cam releases the values it held, so the view does
                 // not stay at the end of the RightOut transition.
@@ -268,16 +268,16 @@ namespace torlaNia
         private void RecordingNextlwArrowButton_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             int sceneTotal = 0;
-            int wrapPanel = 0;
+            int page = 0;
 
             RecordingPage++;
             RecordingPreviouslwArrowButton.IsEnabled = true;
             ClearThumbImageBorder();
             Zap.CurrentItemIndex++;
-            while (wrapPanel < RecordingsZapPanel.Children.Count)
+            while (page < RecordingsZapPanel.Children.Count)
             {
-                sceneTotal += (RecordingsZapPanel.Children[wrapPanel] as WrapPanel).Children.Count;
-                wrapPanel++;
+                sceneTotal += (RecordingsZapPanel.Children[page] as WrapPanel).Children.Count;
+                page++;
             }
 
             // Next stays enabled while fewer thumbnails are shown than the day has scenes, or

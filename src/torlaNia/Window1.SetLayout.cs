@@ -26,21 +26,21 @@ namespace torlaNia
                 if (ActiveCamera.IsPtz)
                     if (ActiveCamera.Recording.WebClient.ConnectionState == go1984Mobile.WebClient.StateConnection.Connected)
                     {
-                        string s = PTZButton.CallClickPT(Config.Data.Connect.Web, ActiveCamera.Name);
+                        string request = PTZButton.CallClickPT(Config.Data.Connect.Web, ActiveCamera.Name);
                         // The click position is sent together with the width and height of the
                         // clicked area.
-                        s += LWCamControl.ClickEventArgs.X + x;
-                        s += LWCamControl.ClickEventArgs.Y + y;
-                        s += LWCamControl.ClickEventArgs.Width + width;
-                        s += LWCamControl.ClickEventArgs.Height + height;
+                        request += LWCamControl.ClickEventArgs.X + x;
+                        request += LWCamControl.ClickEventArgs.Y + y;
+                        request += LWCamControl.ClickEventArgs.Width + width;
+                        request += LWCamControl.ClickEventArgs.Height + height;
                         // Failures are ignored, so a click over a lost or refused connection has
                         // no visible effect.
                         try
                         {
-                            System.Net.HttpWebResponse r = GetActiveWC().Get(s);
+                            System.Net.HttpWebResponse response = GetActiveWC().Get(request);
                             // The response is closed at once. An unclosed HttpWebResponse keeps
                             // its connection open, and later requests to the same host can block.
-                            r.Close();
+                            response.Close();
                         }
                         catch (Exception)
                         {
@@ -55,19 +55,19 @@ namespace torlaNia
                 if (ActiveCamera.IsPtz)
                     if (ActiveCamera.Recording.WebClient.ConnectionState == go1984Mobile.WebClient.StateConnection.Connected)
                     {
-                        string s = PTZButton.CallClickPT(Config.Data.Connect.Web, ActiveCamera.Name);
+                        string request = PTZButton.CallClickPT(Config.Data.Connect.Web, ActiveCamera.Name);
                         // (x, y) and (x2, y2) are the two corners of the area to zoom. The width
                         // and height of the shown image follow them.
-                        s += lwRecordingControls.RecordingControlEventArgs.ItemX + x;
-                        s += lwRecordingControls.RecordingControlEventArgs.ItemY + y;
-                        s += lwRecordingControls.RecordingControlEventArgs.ItemX2 + x2;
-                        s += lwRecordingControls.RecordingControlEventArgs.ItemY2 + y2;
-                        s += LWCamControl.ClickEventArgs.Width + width;
-                        s += LWCamControl.ClickEventArgs.Height + height;
+                        request += lwRecordingControls.RecordingControlEventArgs.ItemX + x;
+                        request += lwRecordingControls.RecordingControlEventArgs.ItemY + y;
+                        request += lwRecordingControls.RecordingControlEventArgs.ItemX2 + x2;
+                        request += lwRecordingControls.RecordingControlEventArgs.ItemY2 + y2;
+                        request += LWCamControl.ClickEventArgs.Width + width;
+                        request += LWCamControl.ClickEventArgs.Height + height;
                         try
                         {
-                            System.Net.HttpWebResponse r = GetActiveWC().Get(s);
-                            r.Close();
+                            System.Net.HttpWebResponse response = GetActiveWC().Get(request);
+                            response.Close();
                         }
                         catch (Exception)
                         {
@@ -89,32 +89,32 @@ namespace torlaNia
                     if (ActiveCamera.IsPtz)
                         if (ActiveCamera.Recording.WebClient.ConnectionState == go1984Mobile.WebClient.StateConnection.Connected)
                         {
-                            string s = PTZButton.CallClickPT(Config.Data.Connect.Web, ActiveCamera.Name);
+                            string request = PTZButton.CallClickPT(Config.Data.Connect.Web, ActiveCamera.Name);
                             // Each parameter is appended only when it is non-zero, so 0 can never
                             // be sent as a value, and a call with all zeros sends only the base
                             // command. The order is Preset, Pan, Tilt, Zoom, StepZoom, Focus,
                             // Iris, which differs from the parameter list, where StepZoom comes
                             // last.
                             if (Preset != 0)
-                                s += Preset1EventArgs.Preset + Preset;
+                                request += Preset1EventArgs.Preset + Preset;
                             if (rPan != 0)
-                                s += Preset1EventArgs.Pan + rPan;
+                                request += Preset1EventArgs.Pan + rPan;
                             if (rTilt != 0)
-                                s += Preset1EventArgs.Tilt + rTilt;
+                                request += Preset1EventArgs.Tilt + rTilt;
                             if (Zoom != 0)
-                                s += Preset1EventArgs.Zoom + Zoom;
+                                request += Preset1EventArgs.Zoom + Zoom;
                             if (StepZoom != 0)
-                                s += Preset1EventArgs.StepZoom + StepZoom;
+                                request += Preset1EventArgs.StepZoom + StepZoom;
                             if (rFocus != 0)
-                                s += Hostlist.Host.DescendingComparer.Focus + rFocus;
+                                request += Hostlist.Host.DescendingComparer.Focus + rFocus;
                             if (rIris != 0)
-                                s += Hostlist.Host.DescendingComparer.Iris + rIris;
+                                request += Hostlist.Host.DescendingComparer.Iris + rIris;
 
                             // Failures are ignored, as for a click or an area zoom.
                             try
                             {
-                                System.Net.HttpWebResponse r = GetActiveWC().Get(s);
-                                r.Close();
+                                System.Net.HttpWebResponse response = GetActiveWC().Get(request);
+                                response.Close();
                             }
                             catch (Exception)
                             {

@@ -24,23 +24,23 @@ namespace torlaNia
 	    public void HandleErrorState(object sender, ErrorStateEventArgs e) 
     		{
 				// The sender must be a WebClient; -1 means no matching host.
-				var prevHostIndex = this.Hosts.FindHostbyDomain((sender as WebClient).Host);
+				var hostIndex = this.Hosts.FindHostbyDomain((sender as WebClient).Host);
                 
                 if( e.ErrorState == WebClient.StateError.WrongVersion )
 					{
-					if(prevHostIndex != -1)
+					if(hostIndex != -1)
                         {
-                        var prevHost = this.Hosts.Hosts[prevHostIndex];
+                        var host = this.Hosts.Hosts[hostIndex];
 
                         // find wrong version host and mark the button
-                        foreach (var cb in this.HostsListView.Items)
+                        foreach (var item in this.HostsListView.Items)
                             {
-                            var lvi = (lwListViewItem)cb;
-                            if (lvi.Guid == prevHost.Guid)
+                            var lvi = (lwListViewItem)item;
+                            if (lvi.Guid == host.Guid)
                                 {
                                 // A host with the wrong version is no longer reconnected
                                 // automatically.
-                                prevHost.AllowReconnect = false;
+                                host.AllowReconnect = false;
 
                                 lvi.ToolTip = Properties.Resources.WrongVersion;
                                 lvi.HasError = true;
@@ -72,11 +72,11 @@ namespace torlaNia
 
 		private void createThumbs() 
 			{
-			bool running = false;
+			bool done = false;
 			var index = 0;
 			this.ThumbWrapPanel.Children.Clear();
 
-			while( !running ) 
+			while( !done ) 
 				{
 				ThumbImage currenThumb = new ThumbImage();
 
@@ -106,18 +106,18 @@ namespace torlaNia
 
 				// Thumbs per row from the viewer width and the thumb width plus spacing. Example:
 				// 840 / (200 + 5) = 4.
-				var countin = (int)ThumbScrollViewer.ActualWidth / (int)(currenThumb.Width + 5);
+				var thumbsPerRow = (int)ThumbScrollViewer.ActualWidth / (int)(currenThumb.Width + 5);
         
                 // falls ActualWidth noch auf zero steht, abbrechen.
-                if( countin == 0 )
+                if( thumbsPerRow == 0 )
                     break;
                 
                 // Stop once at least 12 thumbs exist and the rows fill the viewer minus one thumb
                 // height. Example: 12 thumbs at 4 per row give 3 rows of 132 = 396, which stops
                 // the loop when ActualHeight is below 528.
-                if( index > 11 && ( (index / countin) * currenThumb.Height  > ( ThumbScrollViewer.ActualHeight  - currenThumb.Height ) ) ) 
+                if( index > 11 && ( (index / thumbsPerRow) * currenThumb.Height  > ( ThumbScrollViewer.ActualHeight  - currenThumb.Height ) ) ) 
 					{
-					running = true;
+					done = true;
 					}
                 else
                     {

@@ -109,10 +109,10 @@ namespace torlaNia
                                  {
                                      Filter = "BitMaps |*.bmp;*.gif;*.jpg|All Files | *.*"
                                  };
-            bool? retval = fileDialog.ShowDialog();
+            bool? dialogResult = fileDialog.ShowDialog();
             // ShowDialog returns null or false when the dialog is cancelled. Only an explicit true
             // applies a background.
-            if (retval != null && (bool) retval)
+            if (dialogResult != null && (bool) dialogResult)
             {
                 string FileName = fileDialog.FileName;
                 // The path is stored on the view before loading. If loading fails, the view keeps
@@ -204,9 +204,9 @@ namespace torlaNia
             SetLayout();
         }
 
-        public void LogText(string log)
+        public void LogText(string text)
         {
-            LogTextBox.AppendText(log);
+            LogTextBox.AppendText(text);
         }
 
         private void log_NewEntry(object sender, Log.NewEntryEventArgs e)
