@@ -19,12 +19,12 @@ namespace torlaNia
         public delegate void delDispose();
 
         // Backing fields of the custom event accessors in LWCamControl.Lifetime.cs.
-        private WheelEventHandler dx;
-        private PrevNextSceneEventHandler dy;
-        private ClickEventHandler dz;
-        private DeleteEventHandler ea;
-        private MainCameraEventHandler eb;
-        private LayoutChangedEventHandler ec;
+        private WheelEventHandler wheelEventHandler;
+        private PrevNextSceneEventHandler prevNextSceneEventHandler;
+        private ClickEventHandler clickEventHandler;
+        private DeleteEventHandler deleteEventHandler;
+        private MainCameraEventHandler mainCameraEventHandler;
+        private LayoutChangedEventHandler layoutChangedEventHandler;
 
         /// <summary>
         /// A click or a dragged area on the picture of a camera.

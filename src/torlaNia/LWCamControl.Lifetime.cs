@@ -24,87 +24,87 @@ namespace torlaNia
     {
         public event WheelEventHandler Wheel
         {
-            add { dx += value; }
-            remove { dx -= value; }
+            add { wheelEventHandler += value; }
+            remove { wheelEventHandler -= value; }
         }
 
         protected virtual void OnWheel(WheelEventArgs e)
         {
-            if (dx != null)
+            if (wheelEventHandler != null)
             {
-                dx(this, e);
+                wheelEventHandler(this, e);
             }
         }
 
         public event PrevNextSceneEventHandler PrevNextScene
         {
-            add { dy += value; }
-            remove { dy -= value; }
+            add { prevNextSceneEventHandler += value; }
+            remove { prevNextSceneEventHandler -= value; }
         }
 
         protected virtual void OnPrevNextScene(PrevNextSceneEventArgs e)
         {
-            if (dy != null)
+            if (prevNextSceneEventHandler != null)
             {
-                dy(this, e);
+                prevNextSceneEventHandler(this, e);
             }
         }
 
         public event ClickEventHandler Click
         {
-            add { dz += value; }
-            remove { dz -= value; }
+            add { clickEventHandler += value; }
+            remove { clickEventHandler -= value; }
         }
 
 
 
         protected virtual void OnClick(ClickEventArgs e)
         {
-            if (dz != null)
+            if (clickEventHandler != null)
             {
-                dz(this, e);
+                clickEventHandler(this, e);
             }
         }
 
         public event DeleteEventHandler Delete
         {
-            add { ea += value; }
-            remove { ea -= value; }
+            add { deleteEventHandler += value; }
+            remove { deleteEventHandler -= value; }
         }
 
         protected virtual void OnDelete(DeleteEventArgs e)
         {
-            if (ea != null)
+            if (deleteEventHandler != null)
             {
-                ea(this, e);
+                deleteEventHandler(this, e);
             }
         }
 
         public event MainCameraEventHandler MainCamera
         {
-            add { eb += value; }
-            remove { eb -= value; }
+            add { mainCameraEventHandler += value; }
+            remove { mainCameraEventHandler -= value; }
         }
 
         protected virtual void OnMainCamera(MainCameraEventArgs e)
         {
-            if (eb != null)
+            if (mainCameraEventHandler != null)
             {
-                eb(this, e);
+                mainCameraEventHandler(this, e);
             }
         }
 
         public event LayoutChangedEventHandler LayoutChanged
         {
-            add { ec += value; }
-            remove { ec -= value; }
+            add { layoutChangedEventHandler += value; }
+            remove { layoutChangedEventHandler -= value; }
         }
 
         protected virtual void OnLayoutChanged(LayoutChangedEventArgs e)
         {
-            if (ec != null)
+            if (layoutChangedEventHandler != null)
             {
-                ec(this, e);
+                layoutChangedEventHandler(this, e);
             }
         }
 

@@ -61,10 +61,10 @@ namespace torlaNia
                 break;
 
             case lwRecordingControls.Event.NextSceneButton:
-                    // With a scene and dy set, choosing the scene is left to OnPrevNextScene's
+                    // With a scene and a handler set, choosing the scene is left to OnPrevNextScene's
                     // listeners. Otherwise the stream switches to the adjacent scene file and
                     // plays it from position 1.
-                    if (scene != null && dy != null)
+                    if (scene != null && prevNextSceneEventHandler != null)
                     {
                         PrevNextSceneEventArgs args = new PrevNextSceneEventArgs();
                         args.Scenedirection = SceneDirection.Next;
@@ -85,7 +85,7 @@ namespace torlaNia
                 break;
 
             case lwRecordingControls.Event.PreviousSceneButton:
-                    if (scene != null && dy != null)
+                    if (scene != null && prevNextSceneEventHandler != null)
                     {
                         PrevNextSceneEventArgs args = new PrevNextSceneEventArgs();
                         args.Scenedirection = SceneDirection.Previous;
@@ -226,7 +226,7 @@ namespace torlaNia
                         }
                     }
                     else
-                        if (dy != null && Settings.Default.AutoPlayNextScene == true)
+                        if (prevNextSceneEventHandler != null && Settings.Default.AutoPlayNextScene == true)
                         {
                             PrevNextSceneEventArgs args = new PrevNextSceneEventArgs();
                             args.Scenedirection = SceneDirection.Next;
