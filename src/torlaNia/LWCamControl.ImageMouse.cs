@@ -64,8 +64,8 @@ namespace torlaNia {
                 double imgscalFactor = this._writeableBitmap.PixelWidth / this.Cam2DImage.ActualWidth;
                 double imgscalFactorHeight = this._writeableBitmap.PixelHeight / this.Cam2DImage.ActualHeight;
                 double multi1 = Math.Min(imgscalFactor, imgscalFactorHeight);
-                AereaCoord.X = e.GetPosition(this.Cam2DImage).X * multi1;
-                AereaCoord.Y = e.GetPosition(this.Cam2DImage).Y * multi1;
+                AereaStartCoord.X = e.GetPosition(this.Cam2DImage).X * multi1;
+                AereaStartCoord.Y = e.GetPosition(this.Cam2DImage).Y * multi1;
                 #endregion
 
                 #region 区域放大
@@ -94,16 +94,16 @@ namespace torlaNia {
                         double imgscalFactorHeight = this._writeableBitmap.PixelHeight / this.Cam2DImage.ActualHeight;
                         double multi = Math.Min(imgscalFactor, imgscalFactorHeight);
 
-                        AereaCoord1.X = (int)e.GetPosition(this.UserControl).X * multi;
-                        AereaCoord1.Y = (int)e.GetPosition(this.UserControl).Y * multi;
+                        AereaEndCoord.X = (int)e.GetPosition(this.UserControl).X * multi;
+                        AereaEndCoord.Y = (int)e.GetPosition(this.UserControl).Y * multi;
 
                         clickEvent = new LWCamControl.ClickEventArgs {
                             Cam = this._mjpeg.Camera.Name,
                             ClickCount = e.ClickCount,
-                            x = (int)AereaCoord.X,
-                            y = (int)AereaCoord.Y,
-                            x2 = (int)AereaCoord1.X,
-                            y2 = (int)AereaCoord1.Y,
+                            x = (int)AereaStartCoord.X,
+                            y = (int)AereaStartCoord.Y,
+                            x2 = (int)AereaEndCoord.X,
+                            y2 = (int)AereaEndCoord.Y,
                             width = (int)(this.UserControl.Width * multi),
                             height = (int)(this.UserControl.Height * multi)
                         };
@@ -119,16 +119,16 @@ namespace torlaNia {
                 if (_mjpeg != null) {
                     if (Keyboard.Modifiers == ModifierKeys.Control) {
                         double multi = Math.Min(this._writeableBitmap.PixelWidth / this.Cam2DImage.ActualWidth, this._writeableBitmap.PixelHeight / this.Cam2DImage.ActualHeight);
-                        AereaCoord1.X = e.GetPosition(this.Cam2DImage).X * multi;
-                        AereaCoord1.Y = e.GetPosition(this.Cam2DImage).Y * multi;
+                        AereaEndCoord.X = e.GetPosition(this.Cam2DImage).X * multi;
+                        AereaEndCoord.Y = e.GetPosition(this.Cam2DImage).Y * multi;
 
                         clickEvent = new LWCamControl.ClickEventArgs {
                             Cam = this._mjpeg.Camera.Name,
                             ClickCount = e.ClickCount,
-                            x = (int)AereaCoord.X,
-                            y = (int)AereaCoord.Y,
-                            x2 = (int)AereaCoord1.X,
-                            y2 = (int)AereaCoord1.Y,
+                            x = (int)AereaStartCoord.X,
+                            y = (int)AereaStartCoord.Y,
+                            x2 = (int)AereaEndCoord.X,
+                            y2 = (int)AereaEndCoord.Y,
                             width = (int)(this.Cam2DImage.ActualWidth * multi),
                             height = (int)(this.Cam2DImage.ActualHeight * multi)
                         };
@@ -145,9 +145,9 @@ namespace torlaNia {
             }
 
             // Clears the drag so a later release cannot reuse this start point.
-            this.AereaCoord.X = this.AereaCoord.Y = 0;
-            this.AereaCoord1.X = 0;
-            this.AereaCoord1.Y = 0;
+            this.AereaStartCoord.X = this.AereaStartCoord.Y = 0;
+            this.AereaEndCoord.X = 0;
+            this.AereaEndCoord.Y = 0;
         }
 
         private void Cam2DImage_MouseMove(object sender, MouseEventArgs e) {

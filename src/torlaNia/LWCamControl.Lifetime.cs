@@ -183,10 +183,10 @@ namespace torlaNia
             rec = new System.Windows.Shapes.Rectangle();
             LayoutRoot.Children.Add(rec);
             rec.Visibility = Visibility.Hidden;
-            AereaCoord.X = 0;
-            AereaCoord.Y = 0;
-            AereaCoord1.X = 0;
-            AereaCoord1.Y = 0;
+            AereaStartCoord.X = 0;
+            AereaStartCoord.Y = 0;
+            AereaEndCoord.X = 0;
+            AereaEndCoord.Y = 0;
         }
 
         public void Dispose()

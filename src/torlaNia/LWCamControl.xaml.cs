@@ -52,8 +52,8 @@ namespace torlaNia
         private string NextSceneFile;
         private string PreviousSceneFile;
 
-        private Point AereaCoord = new Point();
-        private Point AereaCoord1 = new Point();
+        private Point AereaStartCoord = new Point();
+        private Point AereaEndCoord = new Point();
 
         private readonly System.Windows.Shapes.Rectangle rec;
 
