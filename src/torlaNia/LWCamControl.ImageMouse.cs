@@ -61,11 +61,11 @@ namespace torlaNia {
                 // Bitmap pixels per displayed pixel on each axis. The smaller ratio is used for
                 // both axes: a 1280x720 frame shown at 640x400 gives 2 and 1.8, so 1.8, and the
                 // press point is stored in bitmap pixels.
-                double imgscalFactor = this._writeableBitmap.PixelWidth / this.Cam2DImage.ActualWidth;
+                double imgscalFactorWidth = this._writeableBitmap.PixelWidth / this.Cam2DImage.ActualWidth;
                 double imgscalFactorHeight = this._writeableBitmap.PixelHeight / this.Cam2DImage.ActualHeight;
-                double multi1 = Math.Min(imgscalFactor, imgscalFactorHeight);
-                AereaStartCoord.X = e.GetPosition(this.Cam2DImage).X * multi1;
-                AereaStartCoord.Y = e.GetPosition(this.Cam2DImage).Y * multi1;
+                double multi = Math.Min(imgscalFactorWidth, imgscalFactorHeight);
+                AereaStartCoord.X = e.GetPosition(this.Cam2DImage).X * multi;
+                AereaStartCoord.Y = e.GetPosition(this.Cam2DImage).Y * multi;
                 #endregion
 
                 #region 区域放大
@@ -90,9 +90,9 @@ namespace torlaNia {
                 rec.SetValue(Rectangle.VisibilityProperty, Visibility.Hidden);
                 if (_mjpeg != null) {
                     if (Keyboard.Modifiers == ModifierKeys.Control) {
-                        double imgscalFactor = this._writeableBitmap.PixelWidth / this.Cam2DImage.ActualWidth;
+                        double imgscalFactorWidth = this._writeableBitmap.PixelWidth / this.Cam2DImage.ActualWidth;
                         double imgscalFactorHeight = this._writeableBitmap.PixelHeight / this.Cam2DImage.ActualHeight;
-                        double multi = Math.Min(imgscalFactor, imgscalFactorHeight);
+                        double multi = Math.Min(imgscalFactorWidth, imgscalFactorHeight);
 
                         AereaEndCoord.X = (int)e.GetPosition(this.UserControl).X * multi;
                         AereaEndCoord.Y = (int)e.GetPosition(this.UserControl).Y * multi;

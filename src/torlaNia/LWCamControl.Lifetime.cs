@@ -157,7 +157,7 @@ namespace torlaNia
         public LWCamControl()
         {
             this.InitializeComponent();
-            BlurBitmapEffect b = new BlurBitmapEffect();
+            BlurBitmapEffect blurEffect = new BlurBitmapEffect();
             this.Stretchmode = Stretch.Uniform;
             Cam2DImage.Stretch = Stretch.Uniform;
 

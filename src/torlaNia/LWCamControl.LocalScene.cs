@@ -38,17 +38,17 @@ namespace torlaNia
 				{
 					try
 					{
-						string SaveTo;
+						string DownloadFrom;
 
 						if (wc.isSSL)
-							SaveTo = "https://" + wc.Host + ":" + wc.Port + "/" + wc.Session;
+							DownloadFrom = "https://" + wc.Host + ":" + wc.Port + "/" + wc.Session;
 						else
-							SaveTo = "http://" + wc.Host + ":" + wc.Port + "/" + wc.Session;
+							DownloadFrom = "http://" + wc.Host + ":" + wc.Port + "/" + wc.Session;
 
-						SaveTo = SaveTo + "/" + Mjpeg.Camera.Name;
-						SaveTo = SaveTo + "/" + Mjpeg.SceneFile;
+						DownloadFrom = DownloadFrom + "/" + Mjpeg.Camera.Name;
+						DownloadFrom = DownloadFrom + "/" + Mjpeg.SceneFile;
 
-						System.Uri SceneDesiredURL = new System.Uri(SaveTo);
+						System.Uri SceneDesiredURL = new System.Uri(DownloadFrom);
 
 
 						System.Net.WebClient myWebClient = new System.Net.WebClient();

@@ -65,18 +65,18 @@ namespace torlaNia
 				ListBox listBox = new ListBox();
 
 				listBox.Style = (Style)FindResource("NoFocusListBox");
-				ListBoxItem listBoxItem = new ListBoxItem();
-				listBoxItem.Style = (Style)FindResource("EnabledOnMouseOver");
+				ListBoxItem fitListBoxItem = new ListBoxItem();
+				fitListBoxItem.Style = (Style)FindResource("EnabledOnMouseOver");
 
-				listBoxItem.Content = list.CopyRight;
-				listBoxItem.Selected += new RoutedEventHandler(OriginalListBoxItem_Selected);
-				listBox.Items.Add(listBoxItem);
+				fitListBoxItem.Content = list.CopyRight;
+				fitListBoxItem.Selected += new RoutedEventHandler(OriginalListBoxItem_Selected);
+				listBox.Items.Add(fitListBoxItem);
 
-				ListBoxItem listBoxItem2 = new ListBoxItem();
-				listBoxItem2.Style = (Style)FindResource("EnabledOnMouseOver");
-				listBoxItem2.Content = list.Config;
-				listBoxItem2.Selected += new RoutedEventHandler(FillListBoxItem_Selected);
-				listBox.Items.Add(listBoxItem2);
+				ListBoxItem fillListBoxItem = new ListBoxItem();
+				fillListBoxItem.Style = (Style)FindResource("EnabledOnMouseOver");
+				fillListBoxItem.Content = list.Config;
+				fillListBoxItem.Selected += new RoutedEventHandler(FillListBoxItem_Selected);
+				listBox.Items.Add(fillListBoxItem);
 
 				Separator seperatorThree = new Separator();
 				listBox.Items.Add(seperatorThree);
@@ -106,29 +106,29 @@ namespace torlaNia
 						listBox.Items.Add(new Separator());
 				}
 
-				ListBoxItem listBoxItem8 = new ListBoxItem();
-				listBoxItem8.Style = (Style)FindResource("EnabledOnMouseOver");
-				listBoxItem8.Content = Properties.Resources.Delete;
-				listBoxItem8.Selected += new RoutedEventHandler(DeleteListBoxItem_Selected);
-				listBox.Items.Add(listBoxItem8);
+				ListBoxItem deleteListBoxItem = new ListBoxItem();
+				deleteListBoxItem.Style = (Style)FindResource("EnabledOnMouseOver");
+				deleteListBoxItem.Content = Properties.Resources.Delete;
+				deleteListBoxItem.Selected += new RoutedEventHandler(DeleteListBoxItem_Selected);
+				listBox.Items.Add(deleteListBoxItem);
 
-				ListBoxItem listBoxItem9 = new ListBoxItem();
-				listBoxItem9.Style = (Style)FindResource("EnabledOnMouseOver");
-				listBoxItem9.Content = Properties.Resources.small;
-				listBoxItem9.Selected += new RoutedEventHandler(SmallSizeListBoxItem_Selected);
-				listBox.Items.Add(listBoxItem9);
+				ListBoxItem smallSizeListBoxItem = new ListBoxItem();
+				smallSizeListBoxItem.Style = (Style)FindResource("EnabledOnMouseOver");
+				smallSizeListBoxItem.Content = Properties.Resources.small;
+				smallSizeListBoxItem.Selected += new RoutedEventHandler(SmallSizeListBoxItem_Selected);
+				listBox.Items.Add(smallSizeListBoxItem);
 
-				ListBoxItem listBoxItem10 = new ListBoxItem();
-				listBoxItem10.Style = (Style)FindResource("NoFocusListBoxItem");
-				listBoxItem10.Content = Properties.Resources.big;
-				listBoxItem10.Selected += new RoutedEventHandler(BigSizeListBoxItem_Selected);
-				listBox.Items.Add(listBoxItem10);
+				ListBoxItem bigSizeListBoxItem = new ListBoxItem();
+				bigSizeListBoxItem.Style = (Style)FindResource("NoFocusListBoxItem");
+				bigSizeListBoxItem.Content = Properties.Resources.big;
+				bigSizeListBoxItem.Selected += new RoutedEventHandler(BigSizeListBoxItem_Selected);
+				listBox.Items.Add(bigSizeListBoxItem);
 
-				ListBoxItem listBoxItem11 = new ListBoxItem();
-				listBoxItem11.Style = (Style)FindResource("NoFocusListBoxItem");
-				listBoxItem11.Content = list.ListHeadline;
-				listBoxItem11.Selected += new RoutedEventHandler(MainCamListBoxItem_Selected);
-				listBox.Items.Add(listBoxItem11);
+				ListBoxItem mainCameraListBoxItem = new ListBoxItem();
+				mainCameraListBoxItem.Style = (Style)FindResource("NoFocusListBoxItem");
+				mainCameraListBoxItem.Content = list.ListHeadline;
+				mainCameraListBoxItem.Selected += new RoutedEventHandler(MainCamListBoxItem_Selected);
+				listBox.Items.Add(mainCameraListBoxItem);
 
 				listBox.InvalidateVisual();
 
@@ -200,18 +200,18 @@ namespace torlaNia
 
 		void CameraListBoxItem_Selected(object sender, RoutedEventArgs e)
 		{
-			var i = sender as lwListBoxItem; 
+			var item = sender as lwListBoxItem; 
 			MJpeg camera = null;
-			if (i != null)
+			if (item != null)
 			{
-				int host =Hosts.FindHostbyDomain(i.Domain);
-				wc = Hosts.Hosts[host].Wc;	
+				int hostIndex =Hosts.FindHostbyDomain(item.Domain);
+				wc = Hosts.Hosts[hostIndex].Wc;	
 			}
 			
 			// The old stream is flagged to shut down before the new one replaces it.
 			if(_mjpeg!=null)
 				_mjpeg.ShutDown = true;
-			camera = new MJpeg(wc, wc.FindCamera((string)i.Content), (int)Width, (int)Height, 80, Properties.Resources.big, 0, false,2,5000, 100);
+			camera = new MJpeg(wc, wc.FindCamera((string)item.Content), (int)Width, (int)Height, 80, Properties.Resources.big, 0, false,2,5000, 100);
 			Mjpeg = null;
 			Mjpeg = camera;
 			
