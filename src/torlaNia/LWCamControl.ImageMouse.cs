@@ -22,10 +22,9 @@ namespace torlaNia {
                     SaveFileDialog fileDialog = new SaveFileDialog();
                     // ':' is not allowed in Windows file names, so 14:05:09 becomes 14h05h09.
                     fileDialog.FileName = Properties.Resources.pictureString + " " + JpegBytesTimeStamp.ToShortDateString() + " " + JpegBytesTimeStamp.ToLongTimeString().Replace(':', 'h');
-                    var res = fileDialog.ShowDialog();
                     // ShowDialog returns bool?. Only a confirmed dialog writes; cancelling gives
                     // false.
-                    if (res == true) {
+                    if (fileDialog.ShowDialog() == true) {
                         File.WriteAllBytes(fileDialog.FileName, memoryStream.ToArray());
                     }
                 }

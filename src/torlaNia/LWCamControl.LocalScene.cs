@@ -31,8 +31,7 @@ namespace torlaNia
 			else
 				sfd.FileName = System.IO.Path.GetFileNameWithoutExtension(scene.SceneFilename);
 
-			bool? result = sfd.ShowDialog();
-			if (result == true)
+			if (sfd.ShowDialog() == true)
 			{
 				if (scene == null)
 				{
@@ -165,9 +164,7 @@ namespace torlaNia
 				GetImageSize(jpeg.JpegBytes, out width, out height);
 				IJLDecompress(jpeg.JpegBytes);
 
-				MJpeg.NewImageEventArgs args = new MJpeg.NewImageEventArgs(null, jpeg, bitmapBytes, NextImage, scene.Count - 1, Properties.Resources.ResourceNames.SceneTimeStamp, Properties.Resources.ResourceNames.SystemTimeStamp, width, height);
-
-				DrawImage(args);
+				DrawImage(new MJpeg.NewImageEventArgs(null, jpeg, bitmapBytes, NextImage, scene.Count - 1, Properties.Resources.ResourceNames.SceneTimeStamp, Properties.Resources.ResourceNames.SystemTimeStamp, width, height));
 			}
 		}
 

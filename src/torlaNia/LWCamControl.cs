@@ -78,8 +78,7 @@ namespace torlaNia
 				fillListBoxItem.Selected += new RoutedEventHandler(FillListBoxItem_Selected);
 				listBox.Items.Add(fillListBoxItem);
 
-				Separator seperatorThree = new Separator();
-				listBox.Items.Add(seperatorThree);
+				listBox.Items.Add(new Separator());
 
 				for (int i = 0; i <= _hosts.Hosts.Count - 1; i++)
 				{

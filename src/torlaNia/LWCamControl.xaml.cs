@@ -388,8 +388,7 @@ namespace torlaNia
                     // restore the image.
                     if (!Error && _mjpeg != null)
                     {
-                        CameraErrorEventArgs cameraerror = new CameraErrorEventArgs(_wc, _mjpeg.Camera.Name, e.AliveMode);
-                        OnCameraError(cameraerror);
+                        OnCameraError(new CameraErrorEventArgs(_wc, _mjpeg.Camera.Name, e.AliveMode));
                         Error = true;
                     }
                     break;
