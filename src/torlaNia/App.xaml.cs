@@ -18,8 +18,8 @@ namespace torlaNia {
                 string[] args = System.Environment.GetCommandLineArgs();
                 if (args.Length > 2)
                 {
-                    string language = args[1];
-                    if (language.ToLowerInvariant() =="-language")
+                    string languageSwitch = args[1];
+                    if (languageSwitch.ToLowerInvariant() =="-language")
                     {
                         try
                         {
