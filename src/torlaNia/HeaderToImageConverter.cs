@@ -27,15 +27,15 @@ namespace torlaNia
             {
                 // A new BitmapImage is created on every call, from the Viewlist assembly's
                 // resources.
-                Uri uriSource = new Uri("/Viewlist;component/Images/Addr1Pressed.png", UriKind.Relative);
+                Uri pressedUri = new Uri("/Viewlist;component/Images/Addr1Pressed.png", UriKind.Relative);
                 // BitmapImage create of pressed Address-Button Image
-                BitmapImage add1 = new BitmapImage(uriSource);
+                BitmapImage pressedImage = new BitmapImage(pressedUri);
 
-                return add1;
+                return pressedImage;
             }
-            Uri uriSource2 = new Uri("/Viewlist;component/Images/Addr1Normal.png", UriKind.Relative);
-            BitmapImage add = (new BitmapImage(uriSource2));
-            return add;
+            Uri normalUri = new Uri("/Viewlist;component/Images/Addr1Normal.png", UriKind.Relative);
+            BitmapImage normalImage = (new BitmapImage(normalUri));
+            return normalImage;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
