@@ -14,7 +14,7 @@ namespace torlaNia
         /// The host being edited. It is written only in SaveButton_Click, so Cancel leaves it
         /// untouched.
         /// </summary>
-        private readonly Hostlist.Host ho;
+        private readonly Hostlist.Host editedHost;
 
         public static readonly DependencyProperty RequireReconnectProperty = DependencyProperty.Register("RequireReconnect", typeof (bool), typeof (HostSettings));
         public static readonly DependencyProperty HostProperty = DependencyProperty.Register("Host", typeof(string), typeof(HostSettings));
@@ -82,23 +82,23 @@ namespace torlaNia
         /// Copies the host into the bound properties. In edit mode the name is locked and focus
         /// starts on the address. Otherwise the name is focused and preselected.
         /// </summary>
-        public HostSettings(Hostlist.Host h, bool EditMode)
+        public HostSettings(Hostlist.Host host, bool EditMode)
         {
             InitializeComponent();
  
-            ho = h;
-            Host = h.Domain;
-            Port = h.Port;
-            Username = h.Username;
-            Password = h.PasswordClear;
-            LiveQuality = h.LiveQuality;
-            ThumbsQuality = h.ThumbsQuality;
-            RecordingQuality = h.RecordingQuality;
+            editedHost = host;
+            Host = host.Domain;
+            Port = host.Port;
+            Username = host.Username;
+            Password = host.PasswordClear;
+            LiveQuality = host.LiveQuality;
+            ThumbsQuality = host.ThumbsQuality;
+            RecordingQuality = host.RecordingQuality;
 
             // PasswordBox.Password cannot be bound in WPF, so the box is filled by hand here.
             PasswordTextBox.Password = Password;
-            isSSL = h.isSSL;
-            HostName = h.Name;
+            isSSL = host.isSSL;
+            HostName = host.Name;
             if (EditMode)
             {
                 // The name cannot be changed once the host exists.
@@ -114,17 +114,17 @@ namespace torlaNia
 
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
-            ho.Domain = Host;
-            ho.Port = Port;
-            ho.Username = Username;
+            editedHost.Domain = Host;
+            editedHost.Port = Port;
+            editedHost.Username = Username;
             // This reads the box, not the Password property. Nothing updates that property after
             // the constructor.
-            ho.PasswordClear = PasswordTextBox.Password;
-            ho.LiveQuality = LiveQuality;
-            ho.ThumbsQuality = ThumbsQuality;
-            ho.RecordingQuality = RecordingQuality;
-            ho.isSSL = isSSL;
-            ho.Name = HostName;
+            editedHost.PasswordClear = PasswordTextBox.Password;
+            editedHost.LiveQuality = LiveQuality;
+            editedHost.ThumbsQuality = ThumbsQuality;
+            editedHost.RecordingQuality = RecordingQuality;
+            editedHost.isSSL = isSSL;
+            editedHost.Name = HostName;
 
             // A save always asks for a reconnect, even if no value changed. The caller reads this
             // after Close.
