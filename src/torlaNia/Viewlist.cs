@@ -62,11 +62,11 @@ public class Viewlist
     // returns the number of views with a timer set
     public int GetNumberofViewsWithTimer()
     {
-        int NoTimers=0;
+        int viewsWithTimer=0;
         for (int i=0; i<Views.Count; i++)
             if (Views[i].Timer > 0)
-                NoTimers++;                
-        return NoTimers;
+                viewsWithTimer++;                
+        return viewsWithTimer;
     }
 
 
