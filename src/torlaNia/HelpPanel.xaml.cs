@@ -15,42 +15,42 @@ namespace torlaNia
     {
         private Point mouseDragPoint;
         private Point offsetPoint = new Point();
-        private lwArrowButton.dependencies arrowButton = new lwArrowButton.dependencies();
+        private lwArrowButton.dependencies arrowState = new lwArrowButton.dependencies();
 
         public event MoveEventHandler Move;
         
         public lwJoystik()
         {
-            arrowButton.X = 1;
-            arrowButton.Y = 1;
+            arrowState.X = 1;
+            arrowState.Y = 1;
 
             this.InitializeComponent();
 
-            arrowButton.updateTimer = new System.Timers.Timer(500);
-            arrowButton.updateTimer.Start();
-            arrowButton.updateTimer.Stop();
-            arrowButton.updateTimer.Elapsed += new System.Timers.ElapsedEventHandler(UpdateTimer_Elapsed);
+            arrowState.updateTimer = new System.Timers.Timer(500);
+            arrowState.updateTimer.Start();
+            arrowState.updateTimer.Stop();
+            arrowState.updateTimer.Elapsed += new System.Timers.ElapsedEventHandler(UpdateTimer_Elapsed);
         }
 
         void UpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             MoveEventArgs args = null;
-            if (arrowButton.X != 0 || arrowButton.Y != 0)
+            if (arrowState.X != 0 || arrowState.Y != 0)
             {
                 args = new MoveEventArgs();
-                args.Pan = (int)arrowButton.X;
-                args.Tilt = (int)(-arrowButton.Y);
+                args.Pan = (int)arrowState.X;
+                args.Tilt = (int)(-arrowState.Y);
                 OnMove(args);
             }
 
             else
-                arrowButton.updateTimer.Stop();
+                arrowState.updateTimer.Stop();
         }
 
         public class MoveEventArgs : EventArgs
         {
             int panDelta;
-            int panTilt;
+            int tiltDelta;
 
             public int Pan
             {
@@ -60,8 +60,8 @@ namespace torlaNia
 
             public int Tilt
             {
-                get { return panTilt; }
-                set { panTilt = value; }
+                get { return tiltDelta; }
+                set { tiltDelta = value; }
             }
         }
 
@@ -80,7 +80,7 @@ namespace torlaNia
         {
             if (e.ButtonState == MouseButtonState.Pressed)
             {
-                arrowButton.Startpoint = new Point(e.GetPosition(this).X, e.GetPosition(this).Y);
+                arrowState.Startpoint = new Point(e.GetPosition(this).X, e.GetPosition(this).Y);
             }
         }
 
@@ -89,8 +89,8 @@ namespace torlaNia
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 mouseDragPoint = e.GetPosition(this);
-                offsetPoint.X = mouseDragPoint.X - arrowButton.Startpoint.X;
-                offsetPoint.Y = mouseDragPoint.Y - arrowButton.Startpoint.Y;
+                offsetPoint.X = mouseDragPoint.X - arrowState.Startpoint.X;
+                offsetPoint.Y = mouseDragPoint.Y - arrowState.Startpoint.Y;
 
                 if (offsetPoint.X > 10)
                     offsetPoint.X = 10;
@@ -101,11 +101,11 @@ namespace torlaNia
                 if (offsetPoint.Y < -10)
                     offsetPoint.Y = -10;
 
-                arrowButton.X = offsetPoint.X;
-                arrowButton.Y = offsetPoint.Y;
+                arrowState.X = offsetPoint.X;
+                arrowState.Y = offsetPoint.Y;
 
-                if (arrowButton.X != 0 || arrowButton.Y != 0)
-                    arrowButton.updateTimer.Start();
+                if (arrowState.X != 0 || arrowState.Y != 0)
+                    arrowState.updateTimer.Start();
 
                 MoveEllipseForMouse();
             }
@@ -113,26 +113,26 @@ namespace torlaNia
 
         void MoveEllipseForMouse()
         {
-            Transform handleTransform = new TranslateTransform(arrowButton.X, arrowButton.Y);
+            Transform handleTransform = new TranslateTransform(arrowState.X, arrowState.Y);
             PathHandle.RenderTransform = handleTransform;
         }
 
         private void JoystickPath_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-                arrowButton.updateTimer.Stop();
+                arrowState.updateTimer.Stop();
 
-                arrowButton.X = 0;
-                arrowButton.Y = 0;
+                arrowState.X = 0;
+                arrowState.Y = 0;
 
                 MoveEllipseForMouse();
         }
 
         private void JoystickPath_MouseLeave(object sender, MouseEventArgs e)
         {
-            arrowButton.updateTimer.Stop();
+            arrowState.updateTimer.Stop();
 
-            arrowButton.X = 0;
-            arrowButton.Y = 0;
+            arrowState.X = 0;
+            arrowState.Y = 0;
 
             MoveEllipseForMouse();
         }
