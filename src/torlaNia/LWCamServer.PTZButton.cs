@@ -18,7 +18,7 @@ namespace torlaNia
     [System.Security.SecuritySafeCritical]
     static PTZButton() => LWCamControl.DeleteEventArgs.Ⴗ();
     [System.Security.SecuritySafeCritical]
-    internal static System.Reflection.MethodInfo GetDelegateMethod<T0>(T0 handler, int key, short salt) where T0 : Delegate => ((Delegate)handler).Method;
+    internal static System.Reflection.MethodInfo GetDelegateMethod<T0>(T0 handler, int key, short salt) where T0 : Delegate => handler.Method;
 
     [System.Security.SecuritySafeCritical]
     internal static string? GetAssemblyLocation<T0>(T0 assembly, char key, char salt) where T0 : System.Reflection.Assembly => assembly.Location;
