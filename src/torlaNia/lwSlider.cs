@@ -16,8 +16,7 @@ namespace torlaNia
         {
             // The routed event comes from lwListViewItem, so handlers must subscribe to
             // lwListViewItem.IntervalChangedEvent.
-            System.Windows.RoutedEventArgs e = new System.Windows.RoutedEventArgs(lwListViewItem.IntervalChangedEvent);
-            this.RaiseEvent(e);
+            this.RaiseEvent(new System.Windows.RoutedEventArgs(lwListViewItem.IntervalChangedEvent));
         }
         #endregion
         /// <summary>
