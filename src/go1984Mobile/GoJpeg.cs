@@ -162,16 +162,16 @@ namespace go1984Mobile
                                         maskLength <= jpegStream.Length - jpegStream.Position)
                                     {
                                         // with success read the  mono  image  data
-                                        _NewImageEventArgs.ML = jpegReader.ReadBytes((int)maskLength);
+                                        _NewImageEventArgs.MotionMask = jpegReader.ReadBytes((int)maskLength);
                                     }
                                     else
                                     {
-                                        _NewImageEventArgs.ML = null;
+                                        _NewImageEventArgs.MotionMask = null;
                                     }
                                 }
                                 else
                                 {
-                                    _NewImageEventArgs.ML = null;
+                                    _NewImageEventArgs.MotionMask = null;
                                 }
                             }
                             // Only the first comment segment is examined; if its tag does not
@@ -206,7 +206,7 @@ namespace go1984Mobile
         public bool IsMotion(int x, int y)
         {
             // if there  is no motion information no point is moving
-            if (_NewImageEventArgs.ML == null)
+            if (_NewImageEventArgs.MotionMask == null)
             {
               return false;              
             }
@@ -219,13 +219,13 @@ namespace go1984Mobile
             long ArrPossition = (long)y * this.ComputeLineWidth() +  x / 8;
             // XSegment and YSegment have public setters and can change after loading, so the index
             // is checked against the mask again.
-            if (ArrPossition >= _NewImageEventArgs.ML.Length)
+            if (ArrPossition >= _NewImageEventArgs.MotionMask.Length)
             {
                 return false;
             }
             // get bit  position within the byte
             byte bitMask = (byte)(1 << (x % 8));
-            if ((_NewImageEventArgs.ML[ArrPossition] & bitMask) == 0) {
+            if ((_NewImageEventArgs.MotionMask[ArrPossition] & bitMask) == 0) {
                 return false;
             }
             return true;

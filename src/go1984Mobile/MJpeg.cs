@@ -512,7 +512,7 @@ namespace go1984Mobile
 
         public class NewImageEventArgs : EventArgs
         {
-            public NewImageEventArgs(MJpeg MJpeg, GoJpeg JPeg, byte[] bitmapSource, int Index, int Count, string NextSceneFile, string PreviousSceneFile, int width, int height)
+            public NewImageEventArgs(MJpeg MJpeg, GoJpeg JPeg, byte[] bitmapBytes, int Index, int Count, string NextSceneFile, string PreviousSceneFile, int width, int height)
             {
                 this.Index = Index;
                 this.Count = Count;
@@ -520,7 +520,7 @@ namespace go1984Mobile
                 this.JPeg = JPeg;
                 bmpwidth = width;
                 bmpheight = height;
-                this.bitmapSource = bitmapSource;
+                this.bitmapBytes = bitmapBytes;
                 this.NextSceneFile = NextSceneFile;
                 this.PreviousSceneFile = PreviousSceneFile;
             }
@@ -529,7 +529,7 @@ namespace go1984Mobile
 
             public GoJpeg JPeg { get; set; }
 
-            public byte[] bitmapSource { get; set; }
+            public byte[] bitmapBytes { get; set; }
 
             public int bmpheight { get; set; }
 

@@ -6,8 +6,8 @@ namespace torlaNia
     /// </summary>
     public static class Consts
     {
-        public const string QualityThreshold = "";
-        public const string QPictureThreshold = "";
+        public const string FullQualityScene = "";
+        public const string ReducedQualityScene = "";
     }
 
     /// <summary>
@@ -15,6 +15,6 @@ namespace torlaNia
     /// </summary>
     public static class EyeImage
     {
-        public const string Image = "";
+        public const string MainCameraScene = "";
     }
 }

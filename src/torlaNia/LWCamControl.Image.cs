@@ -23,7 +23,7 @@ namespace torlaNia
                 _writeableBitmap = new WriteableBitmap(e.bmpwidth, e.bmpheight, 96, 96, PixelFormats.Bgr24, null);
                 Cam2DImage.Source = _writeableBitmap;
             }
-            _writeableBitmap.WritePixels(new Int32Rect(0, 0, e.bmpwidth, e.bmpheight), e.bitmapSource, e.bmpwidth * 3, 0);
+            _writeableBitmap.WritePixels(new Int32Rect(0, 0, e.bmpwidth, e.bmpheight), e.bitmapBytes, e.bmpwidth * 3, 0);
 
             // A frame ends a shown error; in 3D mode the 2D image stays hidden.
             NoViewViewBox.Visibility = Visibility.Hidden;

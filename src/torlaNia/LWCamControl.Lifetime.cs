@@ -175,7 +175,7 @@ namespace torlaNia
             this.ShowRedBorder = false;
             // Handlers attached here are detached in Dispose.
             RecordingControl.RecordingControlEvent += new lwRecordingControls.RecordingControlEventHandler(RecordingControl_CallbackClick);
-            RecordingControl.gw.IsOn = torlaNia.Properties.Settings.Default.AutoPlayNextScene;
+            RecordingControl.AutoPlayNextSceneButton.IsOn = torlaNia.Properties.Settings.Default.AutoPlayNextScene;
             CamPopup.StaysOpen = false;
             Resizer.SizeChanged += new SizeChangedEventHandler(Resizer_SizeChanged);
             CacheBrush = null;

@@ -55,7 +55,7 @@ namespace torlaNia
 						myWebClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(myWebClient_DownloadFileCompleted);
 						
 						isExportingAVI = true;
-						RecordingControl.hj.IsEnabled = false;
+						RecordingControl.AVIExportButton.IsEnabled = false;
 					}
 					catch (Exception e)
 					{
@@ -95,7 +95,7 @@ namespace torlaNia
 		 void myWebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
 		{
 			isExportingAVI = false;
-            RecordingControl.hj.IsEnabled = true;
+            RecordingControl.AVIExportButton.IsEnabled = true;
 			if (e.Error != null)
 				MessageBox.Show(e.Error.Message, "Exporting ", MessageBoxButton.OK);
 		}

@@ -68,13 +68,13 @@ namespace torlaNia
 				ListBoxItem fitListBoxItem = new ListBoxItem();
 				fitListBoxItem.Style = (Style)FindResource("EnabledOnMouseOver");
 
-				fitListBoxItem.Content = list.CopyRight;
+				fitListBoxItem.Content = list.Fit;
 				fitListBoxItem.Selected += new RoutedEventHandler(OriginalListBoxItem_Selected);
 				listBox.Items.Add(fitListBoxItem);
 
 				ListBoxItem fillListBoxItem = new ListBoxItem();
 				fillListBoxItem.Style = (Style)FindResource("EnabledOnMouseOver");
-				fillListBoxItem.Content = list.Config;
+				fillListBoxItem.Content = list.Fill;
 				fillListBoxItem.Selected += new RoutedEventHandler(FillListBoxItem_Selected);
 				listBox.Items.Add(fillListBoxItem);
 
@@ -125,7 +125,7 @@ namespace torlaNia
 
 				ListBoxItem mainCameraListBoxItem = new ListBoxItem();
 				mainCameraListBoxItem.Style = (Style)FindResource("NoFocusListBoxItem");
-				mainCameraListBoxItem.Content = list.ListHeadline;
+				mainCameraListBoxItem.Content = list.MainCamera;
 				mainCameraListBoxItem.Selected += new RoutedEventHandler(MainCamListBoxItem_Selected);
 				listBox.Items.Add(mainCameraListBoxItem);
 

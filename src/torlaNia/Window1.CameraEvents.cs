@@ -156,7 +156,7 @@ namespace torlaNia
                             // and sync settings. The old stream is shut down and detached from its
                             // web client first.
                             item.wc = cam.wc;
-                            item.Mjpeg = new MJpeg(cam.wc, cam.Mjpeg.Camera, cam.Mjpeg.Width, cam.Mjpeg.Height, cam.Mjpeg.CompressionLevel, EyeImage.Image, 0, false, cam.Mjpeg.SyncMaxCount, cam.Mjpeg.SyncTimeout, 100);
+                            item.Mjpeg = new MJpeg(cam.wc, cam.Mjpeg.Camera, cam.Mjpeg.Width, cam.Mjpeg.Height, cam.Mjpeg.CompressionLevel, EyeImage.MainCameraScene, 0, false, cam.Mjpeg.SyncMaxCount, cam.Mjpeg.SyncTimeout, 100);
                             // Only the first main camera found is re-pointed.
                             break;
                         }

@@ -177,13 +177,13 @@ namespace torlaNia
                         streamWidth = 0;
                         streamHeight = (Int32)(tile.Cam2DImage.ActualHeight);
                     }
-                    // Hosts at full live quality use QualityThreshold; all other hosts use
-                    // QPictureThreshold.
+                    // Hosts at full live quality use FullQualityScene; all other hosts use
+                    // ReducedQualityScene.
                     if (maxquality == 100)
-                        stream = new MJpeg(wc, wc.FindCamera(view.ViewItems[i].Camera), streamWidth, streamHeight, maxquality, Consts.QualityThreshold, 0, false, ACKCount, ACKTimeOut, 100);
+                        stream = new MJpeg(wc, wc.FindCamera(view.ViewItems[i].Camera), streamWidth, streamHeight, maxquality, Consts.FullQualityScene, 0, false, ACKCount, ACKTimeOut, 100);
                     else
                     {
-                        stream = new MJpeg(wc, wc.FindCamera(view.ViewItems[i].Camera), streamWidth, streamHeight, maxquality, Consts.QPictureThreshold, 0, false, ACKCount, ACKTimeOut, 100);
+                        stream = new MJpeg(wc, wc.FindCamera(view.ViewItems[i].Camera), streamWidth, streamHeight, maxquality, Consts.ReducedQualityScene, 0, false, ACKCount, ACKTimeOut, 100);
                     }
                     tile.Mjpeg = stream;
                     if (wc.FindCamera(view.ViewItems[i].Camera).IsPtz) tile.Cursor = MouseCtrl;
@@ -212,7 +212,7 @@ namespace torlaNia
                 tile.LayoutChanged += View_LayoutChanged;
                 tile.NewImage += Cam_NewImage;
                 tile.CameraError += Cam_CameraError;
-                tile.MainCamera += c_MainCamera;
+                tile.MainCamera += View_MainCamera;
                 ViewCanvas.Children.Add(tile);
             }
 
@@ -225,7 +225,7 @@ namespace torlaNia
         }
 
         // Set Bg_Image and IsMainCamera
-        void c_MainCamera(object sender, LWCamControl.MainCameraEventArgs e)
+        void View_MainCamera(object sender, LWCamControl.MainCameraEventArgs e)
         {
             Int32 i;
             LWCamControl camControl;

@@ -77,12 +77,12 @@ namespace torlaNia
 
             recordday = ActiveCamera.Recording.FindRecordDay(date);
 
-            // The scenes for this day are not loaded yet. The panel is stored in Recording1 and a
+            // The scenes for this day are not loaded yet. The panel is stored in RecordingFirstPage and a
             // refresh is requested. The panel keeps its old children because the return comes
             // before Clear.
             if (!recordday.ScenesReceived)
             {
-                Recording1 = p;
+                RecordingFirstPage = p;
 
                 ActiveCamera.Recording.RefreshScenesOfDay(date);
 
@@ -260,7 +260,7 @@ namespace torlaNia
                         (ViewCanvas.Children[i] as LWCamControl).CameraError -= new LWCamControl.CameraErrorEventHandler(Cam_CameraError);
                         (ViewCanvas.Children[i] as LWCamControl).LayoutChanged -= new LWCamControl.LayoutChangedEventHandler(View_LayoutChanged);
                         (ViewCanvas.Children[i] as LWCamControl).Wheel -= new LWCamControl.WheelEventHandler(View_Wheel);
-                        (ViewCanvas.Children[i] as LWCamControl).MainCamera -= new LWCamControl.MainCameraEventHandler(c_MainCamera);
+                        (ViewCanvas.Children[i] as LWCamControl).MainCamera -= new LWCamControl.MainCameraEventHandler(View_MainCamera);
                         if ((ViewCanvas.Children[i] as LWCamControl).Mjpeg != null)
                         {
                             (ViewCanvas.Children[i] as LWCamControl).Mjpeg.ShutDown = true;

@@ -202,7 +202,7 @@ namespace torlaNia
             if (e.RecordDay.ScenesReceived)
                 Dispatcher.Invoke(DispatcherPriority.SystemIdle, new delSet_Thumb(Set_Thumbs), e.RecordDay);
             if (Mode == ApplicationMode.Recording)
-                Dispatcher.Invoke(DispatcherPriority.SystemIdle, new delUpdateRecordingPanel(UpdateRecordingPanel), Recording1);
+                Dispatcher.Invoke(DispatcherPriority.SystemIdle, new delUpdateRecordingPanel(UpdateRecordingPanel), RecordingFirstPage);
         }
 
         void Recording_DayListReceivedEvent(object sender, EventArgs e)
@@ -252,11 +252,11 @@ namespace torlaNia
         private void ResetRecordingPanel()
         {
             RecordingsZapPanel.Children.Clear();
-            Recording1.Children.Clear();
+            RecordingFirstPage.Children.Clear();
 
-            // Recording1 is re-added as the first page, and both arrows stay off until paging code
+            // RecordingFirstPage is re-added as the first page, and both arrows stay off until paging code
             // enables them.
-            RecordingsZapPanel.Children.Add(Recording1);
+            RecordingsZapPanel.Children.Add(RecordingFirstPage);
 
             RecordingPage = 0;
             RecordingPreviouslwArrowButton.IsEnabled = false;

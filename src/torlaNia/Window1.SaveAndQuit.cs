@@ -33,7 +33,7 @@ namespace torlaNia
                         (ViewCanvas.Children[i] as LWCamControl).CameraError -= new LWCamControl.CameraErrorEventHandler(Cam_CameraError);
                         (ViewCanvas.Children[i] as LWCamControl).LayoutChanged -= new LWCamControl.LayoutChangedEventHandler(View_LayoutChanged);
                         (ViewCanvas.Children[i] as LWCamControl).Wheel -= new LWCamControl.WheelEventHandler(View_Wheel);
-                        (ViewCanvas.Children[i] as LWCamControl).MainCamera -= new LWCamControl.MainCameraEventHandler(c_MainCamera);
+                        (ViewCanvas.Children[i] as LWCamControl).MainCamera -= new LWCamControl.MainCameraEventHandler(View_MainCamera);
                         (ViewCanvas.Children[i] as LWCamControl).Cam2DImage.Source = null;
 
                         // just in case

@@ -213,17 +213,17 @@ namespace torlaNia
                     SetLayout();
 
 
-                    // Recording1 is added only when not returning from recording mode. Every way
+                    // RecordingFirstPage is added only when not returning from recording mode. Every way
                     // out of recording mode clears RecordingsZapPanel, either here or through
                     // SetLayout in view mode.
-                    RecordingsZapPanel.Children.Add(Recording1);
+                    RecordingsZapPanel.Children.Add(RecordingFirstPage);
                     // Forces a layout pass so the panel's children are arranged before Zap is
                     // reset to the first item.
                     RecordingsZapPanel.UpdateLayout();
                     Zap.CurrentItemIndex = 0;
                     Zap.InvalidateVisual();
                 }
-                UpdateRecordingPanel(Recording1);
+                UpdateRecordingPanel(RecordingFirstPage);
             }
 
         }
@@ -297,7 +297,7 @@ namespace torlaNia
                             ClearViewCanvasMjpegs();
                             GetActiveWC().ClearMJpegs();
 
-                            Recording1.Visibility = Visibility.Visible;
+                            RecordingFirstPage.Visibility = Visibility.Visible;
                             RecordingsZapPanel.Visibility = Visibility.Visible;
                             ThumbScrollViewer.Visibility = Visibility.Hidden;
                             VertSplitter.Visibility = Visibility.Hidden;

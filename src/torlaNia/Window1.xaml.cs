@@ -67,7 +67,7 @@ namespace torlaNia
 		private readonly EventHandler<ErrorStateEventArgs> _ErrorStateEvent;
 
 		// the controls for recording
-		private WrapPanel Recording1;
+		private WrapPanel RecordingFirstPage;
 
 		// the selected date is day...
 		private DateTime RecDay = DateTime.Now;
@@ -266,7 +266,7 @@ namespace torlaNia
 			AddCam.Visibility = Visibility.Hidden;
 
 			// apply gate switch state
-			AddCam.RecordingControl.gw.IsOn = Settings.Default.AutoPlayNextScene;
+			AddCam.RecordingControl.AutoPlayNextSceneButton.IsOn = Settings.Default.AutoPlayNextScene;
 
 			// add it to grid
 			this.Cam = AddCam;
@@ -285,8 +285,8 @@ namespace torlaNia
 			this.createMainWindow(null);
 
 			// recording control
-			Recording1 = new WrapPanel();
-			Recording1.Margin = new Thickness(5, 0, 5, 0);
+			RecordingFirstPage = new WrapPanel();
+			RecordingFirstPage.Margin = new Thickness(5, 0, 5, 0);
 
 			// set button states
 			this.setButtons();

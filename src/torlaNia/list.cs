@@ -6,9 +6,9 @@ namespace torlaNia
     public static class list
     {
         // Stretch.Uniform: the whole image, proportions kept.
-        public const string CopyRight = "Fit";
+        public const string Fit = "Fit";
         // Stretch.UniformToFill.
-        public const string Config = "Fill";
-        public const string ListHeadline = "Main camera";
+        public const string Fill = "Fill";
+        public const string MainCamera = "Main camera";
     }
 }

@@ -85,8 +85,8 @@ namespace torlaNia
         // Each button names its event in its Tag.
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if (sender == gw)
-                gw.IsOn = !gw.IsOn;
+            if (sender == AutoPlayNextSceneButton)
+                AutoPlayNextSceneButton.IsOn = !AutoPlayNextSceneButton.IsOn;
             OnRecordingControlEvent((Event)Enum.Parse(typeof(Event), (string)((FrameworkElement)sender).Tag));
         }
 
@@ -123,7 +123,7 @@ namespace torlaNia
             public class NewImageEventArgs : EventArgs
             {
                 public string CameraName { get; set; }
-                public byte[] ML { get; set; }
+                public byte[] MotionMask { get; set; }
             }
         }
     }
