@@ -300,7 +300,14 @@ namespace torlaNia
             string newState = IOItem.IOStatus ? "0" : "1";
 
             go1984Mobile.WebClient Wc = Hosts.Hosts[Hosts.FindHostbyGuid(IOItem.Guid)].Wc;
-            Wc.Get(go1984Mobile.Camera.LOCAL_GET_IO + "name=" + IOItem.Content + "&state=" + newState);
+            // Failures are ignored, as for a PTZ command; the response is closed at once.
+            try
+            {
+                Wc.Get(go1984Mobile.Camera.LOCAL_GET_IO + "name=" + IOItem.Content + "&state=" + newState).Close();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private void UpdateCameraListView()
