@@ -200,7 +200,7 @@ namespace torlaNia
 		void CameraListBoxItem_Selected(object sender, RoutedEventArgs e)
 		{
 			var item = sender as lwListBoxItem; 
-			MJpeg camera = null;
+			MJpeg newMjpeg = null;
 			if (item != null)
 			{
 				int hostIndex =Hosts.FindHostbyDomain(item.Domain);
@@ -210,9 +210,9 @@ namespace torlaNia
 			// The old stream is flagged to shut down before the new one replaces it.
 			if(_mjpeg!=null)
 				_mjpeg.ShutDown = true;
-			camera = new MJpeg(wc, wc.FindCamera((string)item.Content), (int)Width, (int)Height, 80, Properties.Resources.big, 0, false,2,5000, 100);
+			newMjpeg = new MJpeg(wc, wc.FindCamera((string)item.Content), (int)Width, (int)Height, 80, Properties.Resources.big, 0, false,2,5000, 100);
 			Mjpeg = null;
-			Mjpeg = camera;
+			Mjpeg = newMjpeg;
 			
 			CamPopup.IsOpen = false;
 
