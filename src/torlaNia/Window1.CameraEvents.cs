@@ -188,7 +188,7 @@ namespace torlaNia
             Int32 i = 0;
             SplineDoubleKeyFrame keyFrame;
             Storyboard sb;
-            DoubleAnimationUsingKeyFrames DAUKfs;
+            DoubleAnimationUsingKeyFrames animation;
             if (ViewCanvas != null)
                 while ((i < ViewCanvas.Children.Count))
                 {
@@ -201,10 +201,10 @@ namespace torlaNia
                             if (!cam.IsMouseOver)
                             {
                                 sb = (Storyboard)cam.FindResource("redFade");
-                                DAUKfs = sb.Children.ElementAt(0) as DoubleAnimationUsingKeyFrames;
-                                if (DAUKfs != null)
+                                animation = sb.Children.ElementAt(0) as DoubleAnimationUsingKeyFrames;
+                                if (animation != null)
                                 {
-                                    keyFrame = DAUKfs.KeyFrames[1] as SplineDoubleKeyFrame;
+                                    keyFrame = animation.KeyFrames[1] as SplineDoubleKeyFrame;
                                     if (keyFrame != null)
                                     {
                                         // DimmLevel is a percentage. The second key frame's target
