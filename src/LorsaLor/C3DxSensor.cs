@@ -81,7 +81,6 @@ namespace LorsaLor
                     // A failure is written to the console and swallowed, so the caller sees no
                     // exception and no handler is attached.
                     Console.WriteLine("AddUserEvent failed: {0}", e);
-                    String strMessage = e.Message;
                 }
             }
             remove
@@ -97,7 +96,6 @@ namespace LorsaLor
                 catch (Exception e)
                 {
                     Console.WriteLine("AddUserEvent failed: {0}", e);
-                    String strMessage = e.Message;
                 }
             }
         }
