@@ -17,9 +17,8 @@ namespace torlaNia
         {
             // The event comes from lwListViewItem, so listeners subscribe to
             // lwListViewItem.CheckedChangedEvent, and the args carry no checked state.
-            System.Windows.RoutedEventArgs e = new System.Windows.RoutedEventArgs(lwListViewItem.CheckedChangedEvent);
             // This checkbox is the source, so handlers read IsChecked from it.
-            this.RaiseEvent(e);
+            this.RaiseEvent(new System.Windows.RoutedEventArgs(lwListViewItem.CheckedChangedEvent));
             var box = new System.Windows.Controls.CheckBox();
         }
         #endregion
