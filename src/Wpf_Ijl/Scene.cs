@@ -140,9 +140,7 @@ namespace Wpf_Ijl
             uint frameTime = (uint)( 1000000.0 / fps );
 
             // Size of the recording, used to estimate the data rate
-            FileInfo fi = new FileInfo( SceneFilename );
-            // The recording's size in bytes, used as the total for the average bytes per frame.
-            uint sceneSize = (uint)fi.Length;
+            uint sceneSize = (uint)new FileInfo( SceneFilename ).Length;
 
             // Get the number of frames
             uint nrFrames = (uint)Count;
