@@ -29,13 +29,10 @@ namespace torlaNia
                 // resources.
                 Uri pressedUri = new Uri("/Viewlist;component/Images/Addr1Pressed.png", UriKind.Relative);
                 // BitmapImage create of pressed Address-Button Image
-                BitmapImage pressedImage = new BitmapImage(pressedUri);
-
-                return pressedImage;
+                return new BitmapImage(pressedUri);
             }
             Uri normalUri = new Uri("/Viewlist;component/Images/Addr1Normal.png", UriKind.Relative);
-            BitmapImage normalImage = (new BitmapImage(normalUri));
-            return normalImage;
+            return new BitmapImage(normalUri);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
