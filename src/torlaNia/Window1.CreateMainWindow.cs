@@ -12,9 +12,7 @@ using go1984Mobile;
 using Wpf_Ijl;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;
-using w = System.Windows;
 using torlaNia.Properties;
-using t = System.Threading.Thread;
 
 
 namespace torlaNia
