@@ -136,7 +136,7 @@ namespace go1984Mobile
                             {
                                 aLine.Append((char) jpegReader.ReadByte());
                             }
-                            if (aLine.ToString().Equals("COM JPG".Trim()) == true)
+                            if (aLine.ToString().Equals("COM JPG") == true)
                             {
                                 jpegReader.ReadByte();
                                 jpegReader.ReadByte();
