@@ -127,7 +127,7 @@ namespace torlaNia
                 else
                 {
                     Border.BorderBrush = new SolidColorBrush(Color.FromArgb(255, 128, 128, 128));
-                    Border.BorderThickness = new Thickness(1); ;
+                    Border.BorderThickness = new Thickness(1);
                 }
             }
         }

@@ -225,7 +225,7 @@ namespace torlaNia
 
         private void ResetViewBorders()
         {
-            Int32 i = 0; ;
+            Int32 i = 0;
             if (ViewCanvas != null)
                 while (i < ViewCanvas.Children.Count)
                 {
