@@ -13,7 +13,6 @@ namespace torlaNia {
             System.IComparable minor = Viewlist.Ⴀ<string>(versionText as string, 2, 1, 105, 80);
             System.ICloneable build = Viewlist.Ⴀ<string>((string)versionText, 4, 1, 199, 254);
             System.ICloneable revision = Viewlist.Ⴀ<string>(versionText as string, 6, 1, 427, 402);
-            System.Windows.Controls.TextBlock label = versionBlock;
             string[] parts = new string[10];
             parts[0] = Viewlist.Ⴃ(null, null, 0, 858399475);
             parts[1] = major as string;
@@ -25,7 +24,7 @@ namespace torlaNia {
             parts[7] = (string)revision;
             parts[8] = lwJoystik.Ⴜ(1122772222, typeof(LorsaLor.C3DxRotation), 0, 'l');
             parts[9] = (System.Windows.Media.RenderCapability.Tier >> 16).ToString();
-            label.Text = string.Concat(parts);
+            versionBlock.Text = string.Concat(parts);
         }
 
         [System.Security.SecuritySafeCritical]
