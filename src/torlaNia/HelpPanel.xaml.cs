@@ -113,8 +113,7 @@ namespace torlaNia
 
         void MoveEllipseForMouse()
         {
-            Transform handleTransform = new TranslateTransform(arrowState.X, arrowState.Y);
-            PathHandle.RenderTransform = handleTransform;
+            PathHandle.RenderTransform = new TranslateTransform(arrowState.X, arrowState.Y);
         }
 
         private void JoystickPath_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
