@@ -254,8 +254,7 @@ namespace torlaNia
 			// The settings are written into the shared storyboard resource on every leave. It must
 			// hold a key-frame animation first, with a spline frame at index 1.
 			DoubleAnimationUsingKeyFrames animation = storyboard.Children[0] as DoubleAnimationUsingKeyFrames;
-			DoubleKeyFrameCollection keyFrames = animation.KeyFrames;
-			SplineDoubleKeyFrame keyFrame = keyFrames[1] as SplineDoubleKeyFrame;
+			SplineDoubleKeyFrame keyFrame = animation.KeyFrames[1] as SplineDoubleKeyFrame;
 
 			if (keyFrame != null)
 			{
